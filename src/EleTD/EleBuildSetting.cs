@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace EleTD{
+	// Set development build.
+	public class EleBuildSetting{
+		// Master build
+		public static bool developmentBuild=false;
+	}
+}
