@@ -190,7 +190,7 @@ public class UIHUD: MonoBehaviour{
 	
 	
 	public void OnSpawnInfoButton(GameObject butObj, int pointerID=-1){
-		UIWaveInfo.Show();
+		UIWaveDisplay.Show();
 	}
 	
 	

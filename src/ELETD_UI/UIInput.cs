@@ -31,7 +31,7 @@ public class UIInput : MonoBehaviour {
 	
 	
 	private void UpdateMouse(){
-		if(!UIPauseMenu.IsActive() && !UIWaveInfo.IsActive()){
+		if(!UIPauseMenu.IsActive() && !UIWaveDisplay.IsActive()){
 			if(Application.platform == RuntimePlatform.Android) {
 				// Android checks GetKey, while other platforms check GetKeyDown. The return skips
 				// click handling for that frame.
@@ -79,7 +79,7 @@ public class UIInput : MonoBehaviour {
 	
 	
 	private void OnDoubleTouchCursorDown(Vector3 cursorPos){
-		Tower selectedTower=SelectionControl.GetSelectedTower();
+		UnitTower selectedTower=SelectionControl.GetSelectedTower();
 		
 		// A double tap with no tower selected falls back to a single tap.
 		if(selectedTower==null){

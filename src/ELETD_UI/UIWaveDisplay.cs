@@ -78,6 +78,8 @@ namespace ELETD_UI{
 		}
 		
 		
+		public static bool IsActive(){ return instance!=null && instance.thisObj.activeInHierarchy; }
+		
 		public static void Show(){ instance._Show(); }
 		public void _Show () {
 			UIHUD.CancelFastForward();

@@ -12,6 +12,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Assets.TowerDefinitions;
+using TowerType = EleTD._TowerType;
 
 namespace TDTK {
 	public class BuildManager : MonoBehaviour {

@@ -550,7 +550,7 @@ namespace TDTK {
         }
 
         public List<int> GetCombineCost() {
-            if ((type == _TowerType.Normal || type == _TowerType.Cannon) && level == 1)
+            if ((type == _TowerType.Arrow || type == _TowerType.Cannon) && level == 1)
                 return new List<int> {75, 0};
 
             var c = Assets.TowerDefinitions.TowerUtility.GetCombineCost(level, type);
@@ -568,7 +568,7 @@ namespace TDTK {
         }
 
         public List<int> GetValue() {
-            if ((type == _TowerType.Normal || type == _TowerType.Cannon) && level == 2)
+            if ((type == _TowerType.Arrow || type == _TowerType.Cannon) && level == 2)
                 return new List<int> {125, 0};
 
             var v = Assets.TowerDefinitions.TowerUtility.GetSellValue(level, type);
@@ -580,7 +580,7 @@ namespace TDTK {
         }
 
         public List<int> GetSellValue() {
-            if ((type == _TowerType.Normal || type == _TowerType.Cannon) && level == 2)
+            if ((type == _TowerType.Arrow || type == _TowerType.Cannon) && level == 2)
                 return new List<int> {125, 0};
 
             var value = new List<int>();

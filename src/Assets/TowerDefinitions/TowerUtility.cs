@@ -214,7 +214,7 @@ namespace Assets.TowerDefinitions
             return tower;
         }
 
-        public static UnitTower SetTowerStats(UnitTower tower)
+        public static UnitTower SetTowerStats(this UnitTower tower)
         {
             var towerConfig = GetTowerByType(tower.type);
             return TowerDefinitions.SetTowerProperties(tower, towerConfig);
