@@ -3,7 +3,6 @@
  *   press NAME | tap X Z | key NAME | type NAME TEXT | gui LABEL | load N | wait S | show | quit
  */
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;

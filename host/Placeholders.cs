@@ -4,7 +4,6 @@
  */
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,11 +12,7 @@ using ELETD_UI;
 namespace Host {
 	public static class Placeholders {
 		/// <summary>A scene's top object. Scripts added while a scene is built wake once it is complete, with every field set.</summary>
-		public static GameObject Root(string name, params Type[] components){
-			var go=new GameObject(name);
-			foreach(Type t in components) go.AddComponent(t);
-			return go;
-		}
+		public static GameObject Root(string name, params Type[] components){ return Child(name, null, components); }
 
 		public static GameObject Child(string name, Transform parent, params Type[] components){
 			var go=new GameObject(name);

@@ -5,7 +5,6 @@
  * between scenes, so they never wake; Instantiate makes live copies of them.
  */
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
@@ -35,7 +34,6 @@ namespace Host {
 		};
 
 		private static Transform prefabs;
-		private static List<UnitTower> towerPrefabs;
 		private static GameObject creepPrefab, bossPrefab;
 
 		/// <summary>Builds the prefabs and Resources and registers the five scene builders.</summary>
@@ -50,10 +48,8 @@ namespace Host {
 			creepPrefab.GetComponent<UnitCreep>().swarmPrefab=Creep("SwarmCreep");
 			bossPrefab=Creep("BossCreep");
 
-			towerPrefabs=new List<UnitTower>();
-			foreach(_TowerType type in Enum.GetValues(typeof(_TowerType))) towerPrefabs.Add(Tower(type));
 			TowerDB towerDB=Child("TowerDB", prefabs).AddComponent<TowerDB>();
-			towerDB.towerList=towerPrefabs;
+			foreach(_TowerType type in Enum.GetValues(typeof(_TowerType))) towerDB.towerList.Add(Tower(type));
 			Resources.Register("DB_ELETD/TowerDB", towerDB.gameObject);
 			Resources.Register("DB_ELETD/DamageArmorDB", DamageArmor().gameObject);
 
@@ -83,7 +79,8 @@ namespace Host {
 		}
 
 		private static UnitTower Tower(_TowerType type){
-			GameObject go=Prefab(type.ToString(), typeof(BoxCollider));
+			GameObject go=Prefab(type.ToString());
+			go.AddComponent<BoxCollider>().size=new Vector3(1, 3, 1);	//standing above its platform, so a tap picks the tower (chosen)
 			Child("Sprite", go.transform, typeof(SpriteRenderer));
 			UnitTower tower=go.AddComponent<UnitTower>();
 			go.AddComponent<ELETD_TowerSprite>();
@@ -243,7 +240,6 @@ namespace Host {
 				rock.transform.localPosition=new Vector3(-18+36*i, 0, 13);
 			}
 			Root("Tree", typeof(MeshRenderer), typeof(RandomRotate)).transform.position=new Vector3(18, 0, -13);
-
 		}
 
 		/// <summary>The level's canvas, first in the scene: UIHUD's Start readies its buttons before GameControl's Start may load a save.</summary>

@@ -56,8 +56,8 @@ public class UIM_Play1 : MonoBehaviour {
 		buttonLastMap.Init();
 		buttonNextMap.Init();
 		
-		buttonLastMap.SetCallback(null, null, OnNextMapButton);
-		buttonNextMap.SetCallback(null, null, OnLastMapButton);
+		buttonLastMap.SetCallback(null, null, OnLastMapButton);
+		buttonNextMap.SetCallback(null, null, OnNextMapButton);
 		
 		
 		buttonNext.Init();

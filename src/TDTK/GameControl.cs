@@ -113,7 +113,11 @@ namespace TDTK {
 		
 		
 		public static int GetPlayerLife(){ return instance.playerLife; }
-		public static void SetPlayerLife(int value){ instance.playerLife=value; }
+		public static void SetPlayerLife(int value){
+			int change=value-instance.playerLife;
+			instance.playerLife=value;
+			if(onLifeE!=null) onLifeE(change);
+		}
 		
 		public static void OnUnitReachDestination(UnitCreep creep){ instance._OnUnitReachDestination(creep); }
 		public void _OnUnitReachDestination(UnitCreep creep){

@@ -37,6 +37,7 @@ namespace UnityEngine
 			for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
 			return (Object[])arr;
 		}
+		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
 	}
 
 	public sealed class GameObject : Object
@@ -53,11 +54,10 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] types)
 		{
 			this.name = name;
-			transform = typeof(RectTransform).IsAssignableFrom(types.FirstOrDefault()) ? new RectTransform() : new Transform();
-			transform.gameObject = this;
+			transform = new Transform { gameObject = this };
 			components.Add(transform);
 			Engine.Register(this);
-			foreach (var t in types) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
+			foreach (var t in types) if (t != typeof(Transform)) AddComponent(t);
 		}
 
 		public bool activeSelf { get { return activeSelfValue; } }

@@ -18,7 +18,7 @@ namespace UnityEngine
 		static List<Coroutine> coroutines = new List<Coroutine>();
 		static List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
 		static Dictionary<int, KeyValuePair<string, Action>> scenes = new Dictionary<int, KeyValuePair<string, Action>>();
-		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static int building;
 		internal static int? pendingLoad;
 		internal static int loadedLevel;
@@ -75,6 +75,7 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); scenes.Clear();
 			pendingLoad = null; loadedLevel = 0; building = 0;
 			Resources.registry.Clear();
@@ -147,7 +148,7 @@ namespace UnityEngine
 		static void Call(MonoBehaviour mb, string name)
 		{
 			var type = mb.GetType();
-			string key = type.FullName + ":" + name;
+			var key = (type, name);
 			if (!methods.TryGetValue(key, out var m))
 			{
 				for (var t = type; m == null && t != typeof(MonoBehaviour) && t != null; t = t.BaseType)

@@ -113,7 +113,7 @@ namespace Assets.TowerDefinitions
                 case _TowerType.Trickery: abilityRange = 500; description = "Clones a tower in range for a while."; break;
                 case _TowerType.Polar: abilityRange = 300; abilityMultiplier = 0.1f; description = "Takes a share of the HP of creeps in range for 15s."; break;
                 case _TowerType.Incantation: abilityRange = 300; description = "Creeps in range take more damage, most when alone."; break;
-                case _TowerType.Jinx: abilityRange = 150; abilityMultiplier = 0.25f; description = "Creeps around its target take again a share of the HP they lose."; break;
+                case _TowerType.Jinx: abilityRange = 150; abilityMultiplier = 0.25f; description = "Creeps around its target later take a share of the HP they lost as damage."; break;
                 case _TowerType.Hail: abilityRange = 300; abilityMultiplier = 1.5f; description = "Every 14th attack is a hail storm on every creep in range."; break;
                 case _TowerType.Money: abilityMultiplier = 0.5f; description = "Creeps it kills pay more bounty."; break;
                 case _TowerType.Life: abilityMultiplier = 0.02f; description = "A creep it kills may give back a life."; break;
