@@ -47,6 +47,7 @@ public class EleLeaderBoard : MonoBehaviour {
 	void Awake(){
 		if(instance!=null){
 			Destroy(this.gameObject);
+			return;
 		}
 		instance=this;
 		

@@ -167,7 +167,10 @@ namespace TDTK {
 		
 		public static void StartCountDownToNextWave(){ instance._StartCountDownToNextWave(); }
 		public void _StartCountDownToNextWave(){
-			if(!HasNextWave()) return;
+			if(!HasNextWave()){
+				if(waveList.Count==0) GameControl.GameOver(true);	//a game saved during Express's last wave
+				return;
+			}
 			timeToNextWave=EleSpawnInfo.GetDurationToNextWave(currentWaveID+1);
 			if(timeToNextWave<=0) _Spawn();
 		}
