@@ -40,6 +40,7 @@ public class EleTowerSetup {
 			GameObject obj=(GameObject)Object.Instantiate(TowerDB.Load()[(int)type].gameObject, holder.transform);
 			UnitTower prefab=obj.GetComponent<UnitTower>();
 			prefab.level=level;
+			BuildManager.AddPrefab(prefab);
 			levelPrefabs[key]=prefab;
 			GetTowerStats(prefab);
 		}

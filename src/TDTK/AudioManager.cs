@@ -1,7 +1,7 @@
 /*
  * The sound settings (music and sound effects on/off and their volumes), kept in PlayerPrefs so
  * they last between runs, and the calls that play the game's sounds. This build has no sound
- * device (the Unity stand-in plays nothing), so a sound call only checks that it would play.
+ * device (the Unity stand-in has no audio output), so those calls have nothing to play.
  */
 using UnityEngine;
 
@@ -19,7 +19,7 @@ namespace TDTK {
 		public static float GetSFXVolume(){ return PlayerPrefs.GetFloat("AudioSFXVolume", defaultVolume); }
 		public static void SetSFXVolume(float value){ PlayerPrefs.SetFloat("AudioSFXVolume", Mathf.Clamp(value, 0, 1)); }
 		
-		public static bool PlaySound(AudioClip clip){ return clip!=null && GetSFX() && GetSFXVolume()>0; }
+		public static void PlaySound(AudioClip clip){}
 		public static void OnGainGold(){}
 		public static void OnGameStart(){}
 	}

@@ -96,7 +96,7 @@ namespace TDTK {
 		/// A copy of the main attack for another creep; whether it kills is judged on that creep's HP.
 		/// </summary>
 		private void HitOther(Unit unit){
-			Debug.Log("DBG aoe/chain hit "+type); AttackInstance inst=attInstance.Clone();
+			AttackInstance inst=attInstance.Clone();
 			inst.isMainTarget=false;
 			inst.tgtUnit=unit;
 			inst.shootObj=this;

@@ -1,7 +1,8 @@
 /*
  * Holds the tower prefabs on a prefab in Resources (DB_ELETD/TowerDB), one per _TowerType in the
- * enum's order, so a list position is a tower type. Load returns them; SetupAllTowerStats gives
- * each its stats and registers it with BuildManager, whose index then finds it again on loading.
+ * enum's order, so a list position is a tower type. Load returns them; SetupAllTowerStats registers
+ * each with BuildManager, then gives it its stats, which registers its higher levels in turn, so a
+ * saved tower's index finds its prefab and level again on loading.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -29,8 +30,8 @@ namespace TDTK {
 			for(int i=0; i<list.Count; i++){
 				if(list[i]==null) continue;
 				list[i].prefabID=i;
-				list[i].SetTowerStats();
 				BuildManager.AddPrefab(list[i]);
+				EleTD.EleTowerSetup.GetTowerStats(list[i]);
 			}
 		}
 	}
