@@ -64,7 +64,7 @@ namespace Host {
 		private static void Press(string name){
 			Button button=Find<Button>(name);
 			if(button==null){ Console.WriteLine("no active button: "+name); return; }
-			if(!button.interactable){ Console.WriteLine(name+" cannot be pressed now"); return; }
+			if(!button.IsInteractable()){ Console.WriteLine(name+" cannot be pressed now"); return; }
 			button.onClick.Invoke();
 			Engine.Frame();
 		}
