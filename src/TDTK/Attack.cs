@@ -83,6 +83,7 @@ public class AttackInstance{
 		// base damage.
 		if (srcTower.type== _TowerType.Light){
 			if (this.srcTower.lastTargetAttacked==this.tgtUnit){
+				damage = srcTower.DamageMethod(damage, attackDes);
 				this.srcTower.IncreaseLight();
 			}
 			else{

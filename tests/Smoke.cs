@@ -1,2 +1,0 @@
-using Xunit;
-public class Smoke { [Fact] public void Ok(){ Assert.True(true); } }
