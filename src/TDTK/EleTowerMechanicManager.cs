@@ -39,20 +39,20 @@ public class EleTowerMechanicManager {
 	
 	//creeps in range: each Polar level takes its share of HP once, until that debuff ends
 	public static void ProcessPolarTarget(UnitTower tower, Vector3 pos, float range){
-		List<UnitCreep> list=GetCreeps(pos, range);
+		List<UnitCreep> list=SpawnManager.GetCreepWithinRange(pos, range);
 		for(int i=0; i<list.Count; i++){
 			if(list[i].polarBuff<tower.level) list[i].ApplyPolarBuff(tower);
 		}
 	}
 	
 	public static void ProcessIncantationTarget(UnitTower tower, Vector3 pos, float range){
-		List<UnitCreep> list=GetCreeps(pos, range);
+		List<UnitCreep> list=SpawnManager.GetCreepWithinRange(pos, range);
 		for(int i=0; i<list.Count; i++) list[i].ApplyIncantationBuff(tower);
 		if(list.Count>0) Log(tower, "curses "+list.Count+" creep(s).");
 	}
 	
 	public static void ProcessNovaTarget(UnitTower tower, Vector3 pos, float range){
-		List<UnitCreep> list=GetCreeps(pos, range);
+		List<UnitCreep> list=SpawnManager.GetCreepWithinRange(pos, range);
 		for(int i=0; i<list.Count; i++){
 			list[i].ApplyNovaBuff(tower);
 			list[i].ApplyDamage(tower.abilityDamage, tower.damageType, "Nova-effect (lvl"+tower.level+")", tower);
@@ -87,7 +87,7 @@ public class EleTowerMechanicManager {
 		float overflow=damage-creep.HP;
 		if(overflow<=0) return;
 		
-		UnitCreep nearest=GetCreeps(creep.thisT.position, tower.abilityRange).Where(x=>x!=creep)
+		UnitCreep nearest=SpawnManager.GetCreepWithinRange(creep.thisT.position, tower.abilityRange).Where(x=>x!=creep)
 			.OrderBy(x=>Vector3.Distance(x.thisT.position, creep.thisT.position)).FirstOrDefault();
 		if(nearest!=null) nearest.ApplyDamage(overflow, "Darkness-overflow (lvl"+tower.level+")", tower);
 	}
@@ -102,7 +102,7 @@ public class EleTowerMechanicManager {
 	}
 	
 	public static void JinxTowerHit(UnitTower tower, Vector3 pos){
-		List<UnitCreep> list=GetCreeps(pos, tower.abilityRange);
+		List<UnitCreep> list=SpawnManager.GetCreepWithinRange(pos, tower.abilityRange);
 		for(int i=0; i<list.Count; i++) list[i].ApplyJinxDebuff(tower);
 		if(list.Count>0) Log(tower, "jinxes "+list.Count+" creep(s).");
 	}
@@ -121,14 +121,10 @@ public class EleTowerMechanicManager {
 	
 	
 	private static void AreaDamage(UnitTower tower, Vector3 pos, float range, string source){
-		List<UnitCreep> list=GetCreeps(pos, range);
+		List<UnitCreep> list=SpawnManager.GetCreepWithinRange(pos, range);
 		for(int i=0; i<list.Count; i++){
 			list[i].ApplyDamage(tower.abilityDamage, tower.damageType, source+" (lvl"+tower.level+")", tower);
 		}
-	}
-	
-	private static List<UnitCreep> GetCreeps(Vector3 pos, float range){
-		return GameControl.GetUnitWithinRange<UnitCreep>(pos, GameControl.CreepMask, range);
 	}
 	
 	private static void Log(UnitTower tower, string text){

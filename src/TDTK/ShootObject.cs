@@ -68,7 +68,7 @@ namespace TDTK {
 			
 			float aoeRadius=GetAOERadius();
 			if(aoeRadius>0){
-				List<UnitCreep> list=GameControl.GetUnitWithinRange<UnitCreep>(pos, GameControl.CreepMask, aoeRadius);
+				List<UnitCreep> list=SpawnManager.GetCreepWithinRange(pos, aoeRadius);
 				for(int i=0; i<list.Count; i++){
 					if(hitList.Contains(list[i])) continue;
 					hitList.Add(list[i]);
@@ -120,7 +120,7 @@ namespace TDTK {
 			float range=(tower!=null && tower.abilityRange>0) ? tower.abilityRange : chainRange;
 			
 			for(int n=0; n<chainCount; n++){
-				List<UnitCreep> list=GameControl.GetUnitWithinRange<UnitCreep>(pos, GameControl.CreepMask, range);
+				List<UnitCreep> list=SpawnManager.GetCreepWithinRange(pos, range);
 				UnitCreep next=null;
 				float nearest=Mathf.Infinity;
 				for(int i=0; i<list.Count; i++){

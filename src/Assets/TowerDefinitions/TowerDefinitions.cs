@@ -224,7 +224,7 @@ namespace Assets.TowerDefinitions
             if (attack.AttackCount % HailStormInterval != 0) return damage;
 
             UnitTower tower = attack.SourceTower;
-            List<UnitCreep> creeps = GameControl.GetUnitWithinRange<UnitCreep>(tower.thisT.position, GameControl.CreepMask, tower.abilityRange);
+            List<UnitCreep> creeps = SpawnManager.GetCreepWithinRange(tower.thisT.position, tower.abilityRange);
             for (int i = 0; i < creeps.Count; i++)
                 creeps[i].ApplyDamage(damage * tower.abilityMultiplier, tower.damageType, "Hail-storm (lvl" + tower.level + ")", tower);
             return damage;
