@@ -129,14 +129,24 @@ public class PlayTests {
 		Assert.StartsWith("Wave 1 cleared! Bonus: +339", Text("UIScoreDisplay/lbScore"));
 	}
 
-	[Fact] public void ClearingExpresssLastWaveEndsTheLevelWithTheFinalBonus(){
-		NewGame("press buttonExpress");
-		SpawnManager.SetCurrentWaveID(28);
-		Do("press butSpawn", "wait 14.6");
+	[Fact] public void ClearingExpresssLastWaveEndsTheLevelWithTheFinalBonusOnce(){
+		NewGame("press buttonExpress", "press buttonNext", "wait 0.5", "press buttonRush", "press buttonPrev");
+		SpawnManager.SetCurrentWaveID(27);
+		Do("press butSpawn", "wait 29.1");
+		foreach(UnitCreep c in Creeps().Where(c=>c.waveID==29)) c.ApplyDamage(1e6f);
+		Engine.Frame();
+		Assert.StartsWith("Wave 29 cleared! Bonus: +", Text("UIScoreDisplay/lbScore"));
+		Assert.Contains("\n960 x", Text("UIScoreDisplay/lbScore"));
+		int before=EleScoreManager.GetScore()+33*Creeps().Count;
 		KillAll();
+		string shown=Text("UIScoreDisplay/lbScore");
+		Assert.StartsWith("Wave 30 cleared! Bonus: +", shown);
 		Assert.Equal("Level Cleared!", Text("txtTitle"));
+		GameScore score=GameControl.GetGameScore();
+		Assert.Equal(before+int.Parse(shown.Split('+')[1].Split('\n')[0]), score.score);
 		Assert.Equal("Networth Bonus: +"+Mathf.Round(Gold()*0.5f), Text("lbNetworth"));
-		Assert.True(GameControl.GetGameScore().speedMul>1);
+		Assert.True(score.speedMul>1);
+		Assert.Equal(Mathf.Round((score.score+score.worthBonus)*score.speedMul), score.totalScore);
 	}
 
 	[Fact] public void PauseStopsTimeAndFastForwardSpeedsItUp(){
@@ -157,18 +167,23 @@ public class PlayTests {
 	}
 
 	[Fact] public void AClearedWaveSavesTheGameAndResumingRestoresIt(){
-		NewGame();
+		NewGame("press buttonNext", "wait 0.5", "press buttonRandom", "press buttonPrev");
 		Build("0.75 7.5", "Arrow");
 		Do("press butSpawn", "wait 15.5");
 		KillAll();
 		int gold=Gold(), score=EleScoreManager.GetScore();
-		Do("press butPause", "press UIPauseMenu/buttonMainMenu", "wait 1", "press buttonResume", "wait 1.5");
-		Assert.Equal(1, Application.loadedLevel);
-		Assert.Equal(0, SpawnManager.GetCurrentWaveID());
-		Assert.Equal(gold, Gold());
-		Assert.Equal(score, EleScoreManager.GetScore());
-		Assert.Equal(_TowerType.Arrow, Towers().Single().type);
-		Assert.True(SpawnManager.GetTimeUntilNextWave()>0);
+		List<int> elements=EleLogic.playerElementList.ToList();
+		Assert.Equal(1, elements.Sum());
+		for(int i=0; i<2; i++){
+			Do("press butPause", "press UIPauseMenu/buttonMainMenu", "wait 1", "press buttonResume", "wait 2.5");
+			Assert.Equal(1, Application.loadedLevel);
+			Assert.Equal(0, SpawnManager.GetCurrentWaveID());
+			Assert.Equal(gold, Gold());
+			Assert.Equal(score, EleScoreManager.GetScore());
+			Assert.Equal(elements, EleLogic.playerElementList);
+			Assert.Equal(_TowerType.Arrow, Towers().Single().type);
+			Assert.True(SpawnManager.GetTimeUntilNextWave()>0);
+		}
 	}
 
 	[Fact] public void ResumeIsOfferedOnlyForASaveAndReopensItsModeAndMap(){

@@ -59,15 +59,13 @@ namespace EleTD
             
         }
 
-        public static void WaveCleared(bool cleanWave, int missed, float duration)
+        public static void WaveCleared(int waveID, bool cleanWave, int missed, float duration)
         {
-            instance._WaveCleared(cleanWave, missed, duration);
+            instance._WaveCleared(waveID, cleanWave, missed, duration);
         }
 
-        public void _WaveCleared(bool cleanWave, int missed, float duration)
+        public void _WaveCleared(int waveID, bool cleanWave, int missed, float duration)
         {
-            int waveID = SpawnManager.GetCurrentWaveID() + 1;
-
             int waveTargetDuration = 30 * (waveID + perUnitModifier);
             if (waveID > Assets.GameModes.Setting.NUMBER_OF_ROUND_ENDLESS)
 			{

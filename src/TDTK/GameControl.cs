@@ -175,7 +175,7 @@ namespace TDTK {
 		public static void RandomModeDelayGainElement(){ instance.StartCoroutine(instance.RandomModeDelayGainElementRoutine()); }
 		private IEnumerator RandomModeDelayGainElementRoutine(){
 			yield return new WaitForSeconds(randomPickDelay);
-			EleMode.GetRandomPicks();
+			if(GetStartMana()>0) EleMode.GetRandomPicks();
 		}
 		
 		

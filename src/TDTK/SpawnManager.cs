@@ -237,7 +237,7 @@ namespace TDTK {
 				
 				waveList.RemoveAt(i);	i-=1;
 				
-				EleScoreManager.WaveCleared(wave.missed==0, wave.missed, Time.time-wave.startTime);
+				EleScoreManager.WaveCleared(wave.waveID, wave.missed==0, wave.missed, Time.time-wave.startTime);
 				EleSave.Save();
 				
 				if(EleMode.InExpressMode() && !HasNextWave() && waveList.Count==0) GameControl.GameOver(true);
