@@ -30,7 +30,13 @@ namespace Host {
 					if(field==null) Console.WriteLine("no active input field: "+arg);
 					else{ field.text=w.Length>2 ? w[2] : string.Empty; Engine.Frame(); }
 					break;
-				case "gui": GUI.SimulateClick(line.Trim().Substring(3).Trim()); Engine.Frame(); break;
+				case "gui":
+					string label=line.Trim().Substring(3).Trim();
+					GUI.SimulateClick(label);
+					Engine.Frame();
+					if(!GUI.drawnLabels.Contains(label)) Console.WriteLine("no GUI button: "+label);
+					Engine.Frame();	//the redraw after the click, as Unity's repaint
+					break;
 				case "load":
 					if(int.TryParse(arg, out int scene) && scene>=0 && scene<Scenes.Count){ Engine.LoadScene(scene); Engine.Frame(); }
 					else Console.WriteLine("no scene "+arg+" (0 menu, 1 Grove, 2 Lava, 3 Ruins, 4 tower test)");
@@ -78,7 +84,7 @@ namespace Host {
 			Engine.Frame();
 		}
 
-		/// <summary>The scene index and every active, non-empty Text with its object path.</summary>
+		/// <summary>The scene index, every active, non-empty Text with its object path, and the GUI buttons drawn in the last frame.</summary>
 		private static void Show(){
 			Console.WriteLine("scene "+Application.loadedLevel);
 			foreach(GameObject go in Engine.AllObjects()){
@@ -86,6 +92,7 @@ namespace Host {
 				Text text=go.GetComponent<Text>();
 				if(text!=null && !string.IsNullOrEmpty(text.text)) Console.WriteLine("  "+Engine.Path(go)+": "+text.text.Replace("\n", " | "));
 			}
+			foreach(string label in GUI.drawnLabels) Console.WriteLine("  gui "+label);
 		}
 	}
 }

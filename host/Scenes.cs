@@ -83,7 +83,8 @@ namespace Host {
 			go.AddComponent<BoxCollider>().size=new Vector3(1, 3, 1);	//standing above its platform, so a tap picks the tower (chosen)
 			Child("Sprite", go.transform, typeof(SpriteRenderer));
 			UnitTower tower=go.AddComponent<UnitTower>();
-			go.AddComponent<ELETD_TowerSprite>();
+			ELETD_TowerSprite facing=go.AddComponent<ELETD_TowerSprite>();
+			facing.NW=NewSprite(type+"NW"); facing.NE=NewSprite(type+"NE"); facing.SE=NewSprite(type+"SE"); facing.SW=NewSprite(type+"SW");
 			tower.type=type;
 			tower.unitName=type.ToString();
 			if(type==_TowerType.Arrow || type==_TowerType.Cannon) Child("Muzzle", go.transform, typeof(MeshRenderer), typeof(Blink_MGMuzzle));
@@ -154,7 +155,7 @@ namespace Host {
 			foreach(string diff in Enum.GetNames(typeof(_Difficulty))) play2.diffButtonList.Add(NewButton("button"+diff, play2.transform));
 			Fill(play2);
 
-			Panel<UIM_Setting>(canvas);
+			Panel<UIM_Setting>(canvas).buttonTutorial.rootObj.transform.GetChild(1).GetComponent<Text>().text="Tutorial reset";	//TextAlt, the notice: a placeholder text
 
 			UIM_Score score=Child("UIM_Score", canvas, typeof(RectTransform)).AddComponent<UIM_Score>();
 			score.contentRect=Child("contentRect", score.transform, typeof(RectTransform)).GetComponent<RectTransform>();
@@ -266,6 +267,8 @@ namespace Host {
 			UITowerInfo towerInfo=Child("UITowerInfo", canvas, typeof(RectTransform)).AddComponent<UITowerInfo>();
 			for(int i=0; i<3; i++) towerInfo.eleSpriteList.Add(Child("eleSprite"+(i+1), towerInfo.transform, typeof(RectTransform), typeof(Image)).GetComponent<Image>());
 			Fill(towerInfo);
+			towerInfo.lbStatsAOE.transform.SetParent(towerInfo.statsAOEObj.transform, false);	//each label inside the row that hides it
+			towerInfo.lbBuildCost2.transform.SetParent(towerInfo.buildCost2Obj.transform, false);
 
 			UITowerButton towerButton=Child("UITowerButton", canvas, typeof(RectTransform)).AddComponent<UITowerButton>();
 			Transform buttons=Child("Buttons", towerButton.transform, typeof(RectTransform)).transform;

@@ -19,18 +19,9 @@ namespace TDTK {
 			instance=this;
 		}
 		
-		/// <summary>
-		/// A level without an ObjectPoolManager in its scene gets one on first use.
-		/// </summary>
-		private static ObjectPoolManager GetInstance(){
-			if(instance==null) instance=new GameObject("ObjectPoolManager").AddComponent<ObjectPoolManager>();
-			return instance;
-		}
-		
 		public static void New(GameObject prefab, int count=1){
 			if(prefab==null) return;
-			ObjectPoolManager pm=GetInstance();
-			for(int i=0; i<count; i++) pm.AddCopy(prefab).SetActive(false);
+			for(int i=0; i<count; i++) instance.AddCopy(prefab).SetActive(false);
 		}
 		
 		private GameObject AddCopy(GameObject prefab){
@@ -45,7 +36,7 @@ namespace TDTK {
 			return Spawn(prefab.gameObject, pos, rot, duration).transform;
 		}
 		public static GameObject Spawn(GameObject prefab, Vector3 pos, Quaternion rot, float duration=-1){
-			return GetInstance()._Spawn(prefab, pos, rot, duration);
+			return instance._Spawn(prefab, pos, rot, duration);
 		}
 		private GameObject _Spawn(GameObject prefab, Vector3 pos, Quaternion rot, float duration){
 			GameObject obj=null;

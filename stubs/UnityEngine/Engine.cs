@@ -205,7 +205,7 @@ namespace UnityEngine
 		// ---- coroutines ----
 		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
-			if (routine == null) return null;
+			if (routine == null || mb.destroyed) return null; // Unity starts none on a destroyed behaviour
 			if (!mb.gameObject.activeInHierarchy)
 			{
 				Debug.LogWarning("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");

@@ -142,8 +142,7 @@ namespace UnityEngine
 
 	public struct Matrix4x4
 	{
-		Vector3 t, s; Quaternion r;
-		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) { return new Matrix4x4 { t = pos, r = q, s = s }; }
+		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) { return new Matrix4x4(); }
 	}
 
 	[Serializable]

@@ -111,7 +111,6 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		public float orthographicSize = 5;
-		public bool orthographic = true;
 		internal override void Added() { transform.rotation = Quaternion.Euler(90, 0, 0); }
 		public static Camera main { get { return Engine.AllComponents<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); } }
 		float Scale { get { return Screen.height / (2 * orthographicSize); } }

@@ -66,8 +66,10 @@ namespace UnityEngine
 		internal static HashSet<string> clicks = new HashSet<string>();
 		// Not Unity: the next OnGUI pass, GUI.Button with this label returns true (once).
 		public static void SimulateClick(string label) { pending.Add(label); }
-		public static bool Button(Rect position, string text) { return clicks.Remove(text); }
-		internal static void BeginFrame() { clicks = pending; pending = new HashSet<string>(); }
+		// Not Unity: the labels of the buttons drawn in the last frame.
+		public static readonly List<string> drawnLabels = new List<string>();
+		public static bool Button(Rect position, string text) { drawnLabels.Add(text); return clicks.Remove(text); }
+		internal static void BeginFrame() { clicks = pending; pending = new HashSet<string>(); drawnLabels.Clear(); }
 	}
 
 	public static class Screen
@@ -91,7 +93,6 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogWarning(object message) { Console.Error.WriteLine(message); }
-		public static void LogError(object message) { Console.Error.WriteLine(message); }
 		public static void LogException(Exception e) { Console.Error.WriteLine(e); }
 	}
 

@@ -82,7 +82,6 @@ namespace UnityEngine.EventSystems
 		public static bool pointerOverGameObject;
 		static EventSystem instance;
 		public static EventSystem current { get { return instance ?? (instance = new EventSystem()); } }
-		public bool IsPointerOverGameObject() { return pointerOverGameObject; }
 		public bool IsPointerOverGameObject(int pointerId) { return pointerOverGameObject; }
 	}
 }
