@@ -1,6 +1,6 @@
 /*
  * The host's input: one typed command a line stands for the player's clicks, taps and keys.
- *   press NAME | tap X Z | key NAME | type NAME TEXT | gui LABEL | load N | wait S | show | quit
+ *   press NAME | tap X Z | key NAME | type NAME TEXT | slide NAME VALUE | gui LABEL | load N | wait S | show | quit
  */
 using System;
 using System.Globalization;
@@ -29,6 +29,12 @@ namespace Host {
 					InputField field=Find<InputField>(arg);
 					if(field==null) Console.WriteLine("no active input field: "+arg);
 					else{ field.text=w.Length>2 ? w[2] : string.Empty; Engine.Frame(); }
+					break;
+				case "slide":
+					Slider slider=Find<Slider>(arg);
+					if(slider==null) Console.WriteLine("no active slider: "+arg);
+					else if(w.Length>2 && Number(w[2], out float to)){ slider.value=to; Engine.Frame(); }
+					else Console.WriteLine("slide wants NAME VALUE");
 					break;
 				case "gui":
 					string label=line.Trim().Substring(3).Trim();

@@ -40,10 +40,11 @@ namespace Host {
 		public static UIButton NewButton(string name, Transform parent){ return new UIButton{ rootObj=ButtonObj(name, parent) }; }
 
 		public static Sprite NewSprite(string name){ var s=new Sprite(); s.name=name; return s; }
+		public static AudioClip NewClip(string name){ var c=new AudioClip(); c.name=name; return c; }
 
 		/// <summary>
 		/// Fills every public field that a scene sets and that is still empty: objects, transforms, UI
-		/// parts, sprites and UIButton/UIObject, each a child named after the field; an empty list gets one.
+		/// parts, sprites, sound clips and UIButton/UIObject, each a child named after the field; an empty list gets one.
 		/// </summary>
 		public static T Fill<T>(T component) where T : Component {
 			foreach(FieldInfo f in component.GetType().GetFields(BindingFlags.Public|BindingFlags.Instance)){
@@ -68,6 +69,7 @@ namespace Host {
 			if(type==typeof(GameObject)) return Child(name, parent, typeof(RectTransform));
 			if(type==typeof(Transform) || type==typeof(RectTransform)) return Child(name, parent, typeof(RectTransform)).GetComponent<RectTransform>();
 			if(type==typeof(Sprite)) return NewSprite(name);
+			if(type==typeof(AudioClip)) return NewClip(name);
 			if(type==typeof(UIButton)) return NewButton(name, parent);
 			if(type==typeof(UIObject)) return new UIObject{ rootObj=ButtonObj(name, parent) };
 			if(Array.IndexOf(uiParts, type)>=0) return Child(name, parent, typeof(RectTransform)).AddComponent(type);

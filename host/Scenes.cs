@@ -87,6 +87,7 @@ namespace Host {
 			facing.NW=NewSprite(type+"NW"); facing.NE=NewSprite(type+"NE"); facing.SE=NewSprite(type+"SE"); facing.SW=NewSprite(type+"SW");
 			tower.type=type;
 			tower.unitName=type.ToString();
+			tower.AbilitySound=NewClip(type+"Sound");
 			if(type==_TowerType.Arrow || type==_TowerType.Cannon) Child("Muzzle", go.transform, typeof(MeshRenderer), typeof(Blink_MGMuzzle));
 			if(type==_TowerType.Ephemeral) tower.rendEphemeral=Child("rendEphemeral", go.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
 			if(type==_TowerType.Poison) tower.poisonSuperShootObject=Shot("PoisonSuperSO", _ShootObjectType.Projectile).transform;
@@ -142,6 +143,7 @@ namespace Host {
 
 		private static void Menu(){
 			Camera();
+			Fill(Root("AudioManager").AddComponent<AudioManager>());
 			Root("EleLeaderBoard", typeof(EleLeaderBoard));
 			Transform canvas=Canvas();
 			Child("BGStar", canvas, typeof(RectTransform), typeof(Image), typeof(BGStar));
@@ -172,6 +174,7 @@ namespace Host {
 
 		private static void Map(int map){
 			Camera().AddComponent<CameraControl>();
+			Fill(Root("AudioManager").AddComponent<AudioManager>());
 			MapUI();
 			Root("GameControl", typeof(GameControl), typeof(ResourceManager), typeof(ObjectPoolManager));
 			Root("EleScoreManager", typeof(EleScoreManager));
