@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -166,17 +165,22 @@ public class PlayTests {
 		Assert.False(UIPauseMenu.IsActive());
 	}
 
-	[Fact] public void AClearedWaveSavesTheGameAndResumingRestoresIt(){
-		NewGame("press buttonNext", "wait 0.5", "press buttonRandom", "press buttonPrev");
-		Build("0.75 7.5", "Arrow");
-		Do("press butSpawn", "wait 15.5");
+	[Fact] public void AClearedWaveSavesTheGameAndResumeReopensItsModeAndMap(){
+		Menu();
+		Assert.False(Find<Button>("buttonResume").interactable);
+		Do("type nameField Alice", "press buttonConfirm", "press buttonExpress", "press buttonNextMap", "press buttonNext", "wait 0.5", "press buttonRandom", "press buttonStart", "wait 1.5");
+		Build("-15 0.75", "Arrow");
+		Do("press butSpawn", "wait 17.5");
 		KillAll();
 		int gold=Gold(), score=EleScoreManager.GetScore();
 		List<int> elements=EleLogic.playerElementList.ToList();
-		Assert.Equal(1, elements.Sum());
+		Assert.Equal(2, elements.Sum());
 		for(int i=0; i<2; i++){
-			Do("press butPause", "press UIPauseMenu/buttonMainMenu", "wait 1", "press buttonResume", "wait 2.5");
-			Assert.Equal(1, Application.loadedLevel);
+			if(i==0) Do("press butPause", "press UIPauseMenu/buttonMainMenu", "wait 1");
+			else Menu(keepPrefs: true);
+			Do("press buttonResume", "wait 2.5");
+			Assert.Equal(2, Application.loadedLevel);
+			Assert.True(EleMode.InExpressMode());
 			Assert.Equal(0, SpawnManager.GetCurrentWaveID());
 			Assert.Equal(gold, Gold());
 			Assert.Equal(score, EleScoreManager.GetScore());
@@ -186,30 +190,28 @@ public class PlayTests {
 		}
 	}
 
-	[Fact] public void ResumeIsOfferedOnlyForASaveAndReopensItsModeAndMap(){
-		Menu();
-		Assert.False(Find<Button>("buttonResume").interactable);
-		Do("type nameField Alice", "press buttonConfirm", "press buttonExpress", "press buttonNextMap", "press buttonNext", "wait 0.5", "press buttonStart", "wait 1.5", "press butSpawn", "wait 17.5");
-		KillAll();
-		Menu(keepPrefs: true);
-		Do("press buttonResume", "wait 1.5");
-		Assert.Equal(2, Application.loadedLevel);
-		Assert.True(EleMode.InExpressMode());
-		Assert.Equal(0, SpawnManager.GetCurrentWaveID());
-	}
-
-	[Fact] public void GameOverRecordsTheScoreLocallyAndSubmitsIt(){
+	[Fact] public void GameOverClearsTheSaveRecordsTheScoreAndSubmitsIt(){
 		var server=new Stubs.LeaderboardServer(0).Start();
 		try{
 			Environment.SetEnvironmentVariable("ELETD_HOST_MAP", "www.leaderboard.example=127.0.0.1:"+server.Port);
 			NewGame();
+			Do("press butSpawn", "wait 14.6");
+			KillAll();
+			Assert.True(EleSave.IsSaveExist());
+			EleScoreManager.SetScore(1005020);
 			GameControl.SetPlayerLife(1);
 			Do("press butSpawn", "wait 40");
 			Assert.Equal("Game Over!", Text("txtTitle"));
+			Assert.Equal("Your score: 1,005,020", Text("UIGameOverMenu/lbScore"));
 			Assert.False(EleSave.IsSaveExist());
 			EleLeaderBoard.Entry entry=EleLeaderBoard.GetLocalList().Single();
-			Assert.Equal(("Alice", 2, 0), (entry.name, entry.wave, entry.mode));
-			Assert.True(Until(()=>server.List(0).StartsWith("Alice:"+entry.score+":2:")));
+			Assert.Equal(("Alice", 1005020, 3, 0), (entry.name, entry.score, entry.wave, entry.mode));
+			Do("press buttonContinue", "wait 1.5");
+			Assert.Equal(2, Application.loadedLevel);
+			Assert.True(Until(()=>EleLeaderBoard.globalClassicList.Count>0));
+			Do("press butPause", "press UIPauseMenu/buttonMainMenu", "wait 1", "press UIM_Main/buttonScore", "wait 0.3");
+			Assert.Equal("Global High Score - Classic Mode", Text("lbTitle"));
+			Assert.Equal(("Alice", "1005020", "3", "Normal"), (Text("item1/TextName"), Text("item1/TextScore"), Text("item1/TextWave"), Text("item1/TextDiff")));
 		}
 		finally{ server.Stop(); Environment.SetEnvironmentVariable("ELETD_HOST_MAP", null); }
 	}
@@ -225,21 +227,6 @@ public class PlayTests {
 		Assert.False(Active("item2"));
 		Do("press UIM_Score/buttonExpress");
 		Assert.Equal(("Cy", "1:05"), (Text("item1/TextName"), Text("item1/TextWave")));
-	}
-
-	[Fact] public void GlobalHighScoresComeFromTheServer(){
-		var server=new Stubs.LeaderboardServer(0).Start();
-		try{
-			Environment.SetEnvironmentVariable("ELETD_HOST_MAP", "www.leaderboard.example=127.0.0.1:"+server.Port);
-			using(var http=new HttpClient())
-				http.PostAsync("http://127.0.0.1:"+server.Port+"/mobile/data-post.php", new FormUrlEncodedContent(new Dictionary<string, string>{ {"Name","Dee"}, {"Score","1234"}, {"Wave","20"}, {"Duration","300"}, {"Difficulty","1"}, {"Mode","0"} })).Result.Dispose();
-			Menu();
-			Assert.True(Until(()=>EleLeaderBoard.globalClassicLoaded));
-			Do("press UIM_Main/buttonScore", "wait 0.3");
-			Assert.Equal("Global High Score - Classic Mode", Text("lbTitle"));
-			Assert.Equal(("Dee", "1234", "20", "Hard"), (Text("item1/TextName"), Text("item1/TextScore"), Text("item1/TextWave"), Text("item1/TextDiff")));
-		}
-		finally{ server.Stop(); Environment.SetEnvironmentVariable("ELETD_HOST_MAP", null); }
 	}
 
 	[Fact] public void TutorialPagesStepAndCloseForGood(){

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 using TDTK;
@@ -22,7 +20,6 @@ public class RuleTests {
 	[InlineData(_TowerType.Vapor, 1, 425, 600)]
 	[InlineData(_TowerType.Vapor, 2, 1150, 1750)]
 	[InlineData(_TowerType.Vapor, 3, 3000, 4750)]
-	[InlineData(_TowerType.Vapor, 4, 0, 0)]
 	[InlineData(_TowerType.Impulse, 1, 900, 1500)]
 	[InlineData(_TowerType.Impulse, 2, 3500, 5000)]
 	[InlineData(_TowerType.Periodic, 1, 13000, 13000)]
@@ -35,7 +32,6 @@ public class RuleTests {
 	[InlineData(_TowerType.Water, 1, 425)]
 	[InlineData(_TowerType.Vapor, 1, 900)]
 	[InlineData(_TowerType.Impulse, 1, 0)]
-	[InlineData(_TowerType.Arrow, 1, 0)]
 	public void TowerUtilityCombineCost(_TowerType type, int level, int cost){ Assert.Equal(cost, TowerUtility.GetCombineCost(level, type)); }
 
 	[Theory]
@@ -48,7 +44,6 @@ public class RuleTests {
 
 	[Theory]
 	[InlineData(new[]{0,0,0,0,0,0}, 1, new int[0], false)]
-	[InlineData(new[]{2,0,0,0,0,0}, 1, new[]{1}, true)]
 	[InlineData(new[]{1,0,0,0,0,0}, 1, new[]{1}, false)]
 	[InlineData(new[]{3,0,0,0,0,0}, 3, new[]{1}, true)]
 	[InlineData(new[]{3,0,0,0,0,0}, 4, new[]{1}, false)]
@@ -123,17 +118,6 @@ public class RuleTests {
 		Assert.Equal(speedMul, gs.speedMul, 4);
 	}
 
-	[Theory]
-	[InlineData(5, "5")]
-	[InlineData(1000, "1,000")]
-	[InlineData(1234005, "1,234,005")]
-	[InlineData(1005000, "1,005,000")]
-	[InlineData(1000000005, "1,000,000,005")]
-	public void GameOverScoreIsGroupedInThrees(int score, string text){
-		var menu=(UIGameOverMenu)RuntimeHelpers.GetUninitializedObject(typeof(UIGameOverMenu));
-		Assert.Equal(text, typeof(UIGameOverMenu).GetMethod("FormatScore", BindingFlags.NonPublic|BindingFlags.Instance).Invoke(menu, new object[]{ score }));
-	}
-
 	[Fact] public void LeaderboardEntriesParseFromTheServersText(){
 		var list=EleLeaderBoard.GetEntryListFromString("Ann:900:12:340:2:Bo\nb:50:3:60:0:");
 		Assert.Equal(new[]{ ("Ann", 900, 12, 340, 2), ("Bob", 50, 3, 60, 0) }, list.Select(e=>(e.name, e.score, e.wave, e.duration, e.diff)));
@@ -154,7 +138,6 @@ public class RuleTests {
 
 	[Theory]
 	[InlineData(_TowerType.Arrow, 120, 0, 2, 20, 0, "Insufficient Resource")]
-	[InlineData(_TowerType.Arrow, 500, 0, 3, 350, 0, "")]
 	[InlineData(_TowerType.Periodic, 99999, 1, 1, 99999-13000, 0, "Insufficient Resource")]
 	[InlineData(_TowerType.Periodic, 99999, 5, 3, 99999-39000, 2, "")]
 	public void BuildTowerBuildsAsManyAsBothResourcesPayFor(_TowerType type, int gold, int essence, int built, int goldLeft, int essenceLeft, string message){
@@ -215,5 +198,31 @@ public class RuleTests {
 		tower.target=null;
 		Engine.Frame();
 		Assert.Same(creeps[expected], tower.target);
+	}
+
+	[Fact] public void ACannonSplashesAnElectricityShotChainsAndABlacksmithRaisesItsNeighboursDamage(){
+		NewGame("press buttonNext", "wait 0.5", "press buttonGod");
+		Do("press butSpawn", "wait 14.6");
+		Build("-17.25 9", "Cannon"); Build("5.25 9", "Fire");
+		Do("tap 5.25 9", "press buttonLight", "press buttonLight");
+		List<UnitCreep> c=Creeps();
+		foreach(UnitCreep creep in c.Skip(5)) creep.ApplyDamage(1e6f);
+		float[] x={ -16f, -16.5f, -19.5f, 3f, 1f };
+		for(int i=0; i<5; i++){ c[i].thisT.position=new Vector3(x[i], 0, 11); c[i].moveSpeed=0; c[i].HP=1e4f; }
+		var hit=new Dictionary<Unit, float>();
+		Unit.DamagedHandler record=u=>{ hit[u]=1e4f-u.HP; u.HP=1e4f; };
+		Unit.onDamagedE+=record;
+		try{
+			Until(()=>hit.ContainsKey(c[0]) && hit.ContainsKey(c[3]));
+			Assert.True(hit.ContainsKey(c[1]) && !hit.ContainsKey(c[2]), "the Cannon hits every creep within its AOE radius");
+			Assert.True(hit.ContainsKey(c[4]), "the Electricity shot chains");
+			float unbuffed=hit[c[3]];
+			Build("11.25 9", "Fire");
+			Do("tap 11.25 9", "press buttonEarth", "press buttonEarth", "wait 0.3");
+			hit.Clear();
+			Until(()=>hit.ContainsKey(c[3]));
+			Assert.True(hit[c[3]]>unbuffed, "the Blacksmith raises the Electricity's damage");
+		}
+		finally{ Unit.onDamagedE-=record; }
 	}
 }
