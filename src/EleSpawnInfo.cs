@@ -267,7 +267,7 @@ public class EleSpawnInfo : MonoBehaviour
 
     public static float GetCreepHP(int waveIndex)
     {
-        float HP = instance.mode.GetWaveHp(Mathf.Clamp(waveIndex,0, Setting.NUMBER_OF_ROUND_ENDLESS)) * instance.HPMultiplier;
+        float HP = instance.mode.GetWaveHp(Mathf.Clamp(waveIndex,0, Setting.NUMBER_OF_ROUND_ENDLESS - 1)) * instance.HPMultiplier;
 
         if (waveIndex > Setting.NUMBER_OF_ROUND_ENDLESS)
         {

@@ -86,9 +86,26 @@ public class PlayTests {
 		Assert.Equal(speed*2.5f, creep.GetMoveSpeed(), 3);
 	}
 
+	[Fact] public void AReusedRegenCreepHealsAgain(){
+		NewGame("press buttonExpress");
+		SpawnManager.SetCurrentWaveID(8);
+		Do("press butSpawn", "wait 0.1");
+		UnitCreep creep=Creeps().Single();
+		Assert.True(creep.regen);
+		creep.HP=1; Do("wait 42"); creep.HP=1; Do("wait 2");
+		KillAll(); Do("wait 2");
+		SpawnManager.SetCurrentWaveID(8);
+		Do("press butSpawn", "wait 0.1");
+		Assert.Same(creep, Creeps().Single());
+		creep.HP=1; Do("wait 1.1");
+		Assert.True(creep.HP>1, "a reused regen creep heals");
+	}
+
 	[Fact] public void ManaSummonsAnElementBossWhoseDeathGrantsTheElement(){
 		NewGame();
-		Do("press mainButton", "press EleButton1", "press EleButton1");
+		Do("press mainButton", "press EleButton1", "press mainButton", "wait 0.3", "press mainButton", "press EleButton1");
+		Assert.Equal(0, EleLogic.GetPlayerElementProgress(0));
+		Do("press EleButton1");
 		SpawnManager.SetCurrentWaveID(1);
 		Do("press butSpawn");
 		Assert.Equal(1, GameControl.GetMana());
@@ -171,6 +188,7 @@ public class PlayTests {
 		Do("type nameField Alice", "press buttonConfirm", "press buttonExpress", "press buttonNextMap", "press buttonNext", "wait 0.5", "press buttonRandom", "press buttonStart", "wait 1.5");
 		Build("-15 0.75", "Arrow");
 		Do("press butSpawn", "wait 17.5");
+		EleLogic.essence=3;
 		KillAll();
 		int gold=Gold(), score=EleScoreManager.GetScore();
 		List<int> elements=EleLogic.playerElementList.ToList();
@@ -185,6 +203,7 @@ public class PlayTests {
 			Assert.Equal(gold, Gold());
 			Assert.Equal(score, EleScoreManager.GetScore());
 			Assert.Equal(elements, EleLogic.playerElementList);
+			Assert.Equal(3, EleLogic.essence);
 			Assert.Equal(_TowerType.Arrow, Towers().Single().type);
 			Assert.True(SpawnManager.GetTimeUntilNextWave()>0);
 		}

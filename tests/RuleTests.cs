@@ -225,4 +225,48 @@ public class RuleTests {
 		}
 		finally{ Unit.onDamagedE-=record; }
 	}
+
+	[Fact] public void AnAbilityKillOfAnAvengerWeakensItsTowerAndAFlameThrowerVictimBurstsByItsBuffs(){
+		NewGame("press buttonNext", "wait 0.5", "press buttonGod");
+		SpawnManager.SetCurrentWaveID(14);
+		Do("press butSpawn", "wait 14.6");
+		Build("-17.25 9", "Water"); Build("5.25 9", "Fire");
+		Do("tap -17.25 9", "press buttonFire", "press buttonFire");
+		Do("tap 5.25 9", "press buttonEarth", "press buttonEarth", "tap 5.25 9", "press buttonDarkness", "press buttonDarkness");
+		Do("tap 5.25 9", "press buttonUpgrade", "press buttonUpgrade", "wait 0.1");
+		UnitTower vapor=Towers().Single(t=>t.type==_TowerType.Vapor), flame=Towers().Single(t=>t.type==_TowerType.FlameThrower);
+		List<UnitCreep> c=Creeps();
+		Assert.True(c[0].avenger);
+		foreach(UnitCreep creep in c.Skip(3)) creep.ApplyDamage(1e6f);
+		float[] x={ -17f, 5f, 5.5f };
+		for(int i=0; i<3; i++){ c[i].thisT.position=new Vector3(x[i], 0, 11); c[i].moveSpeed=0; }
+		c[0].HP=1; c[1].HP=c[2].HP=1e6f;
+		Assert.True(Until(()=>vapor.avengerDebuffStack==1), "the Vapor that killed the avenger is weakened");
+		Until(()=>c[1].flameThrowerBuffList.Count+c[2].flameThrowerBuffList.Count>=2);
+		UnitCreep victim=c[1].flameThrowerBuffList.Count>=c[2].flameThrowerBuffList.Count ? c[1] : c[2], other=victim==c[1] ? c[2] : c[1];
+		int hits=victim.flameThrowerBuffList.Count;
+		float before=other.HP;
+		victim.ApplyDamage(1e6f);
+		Assert.Equal(2, flame.level);
+		Assert.Equal(flame.abilityDamage*5*hits*DamageTable.GetModifier(other.armorType, flame.damageType), before-other.HP, 0);
+		Assert.Empty(victim.FlameThrowerTowers);
+	}
+
+	[Fact] public void ATrickeryCloneLeavesTheTowerListWhenItExpiresAndIsNotSaved(){
+		NewGame("press buttonNext", "wait 0.5", "press buttonGod");
+		Do("press butSpawn", "wait 14.6");
+		List<UnitCreep> c=Creeps();
+		foreach(UnitCreep creep in c.Skip(1)) creep.ApplyDamage(1e6f);
+		c[0].thisT.position=new Vector3(-14f, 0, 11); c[0].moveSpeed=0; c[0].HP=1e6f;
+		Build("-17.25 9", "Light"); Build("-14.25 9", "Water");
+		Do("tap -17.25 9", "press buttonDarkness", "press buttonDarkness");
+		Assert.True(Until(()=>Towers().Any(t=>t.isClone)), "the Trickery clones the Water tower");
+		c[0].ApplyDamage(1e6f);
+		Do("wait 10.5");
+		Assert.Equal(2, BuildManager.GetAllTowerList().Count);
+		Menu(keepPrefs: true);
+		Do("press buttonResume", "wait 2.5");
+		Assert.Equal(2, Towers().Count);
+	}
+
 }

@@ -221,6 +221,7 @@ public class UIEleSummon : MonoBehaviour{
 			canvasButton.interactable=true;
 			canvasButton.blocksRaycasts=true;
 			selectHightlight.localPosition=new Vector3(0, -9999999, 0);
+			currentButtonID=-1;
 			
 			// All seven buttons are shown again before UpdateSummonButton decides which can be
 			// pressed.

@@ -209,8 +209,8 @@ namespace ELETD_UI{
 			
 			valA=tower.GetCooldown();
 			valB=currentTower.GetCooldown();
-			if(valA!=valB) lbStatsCD.text=colorG+valA.ToString("f0")+colorEnd;
-			else lbStatsCD.text=colorW+valA.ToString("f0")+colorEnd;
+			if(valA!=valB) lbStatsCD.text=colorG+valA.ToString("f2")+"s"+colorEnd;
+			else lbStatsCD.text=colorW+valA.ToString("f2")+"s"+colorEnd;
 			
 			valA=(tower.GetRange()*64.5f);
 			valB=(currentTower.GetRange()*64.5f);

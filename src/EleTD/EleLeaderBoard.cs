@@ -232,7 +232,7 @@ public class EleLeaderBoard : MonoBehaviour {
 		
 		Debug.Log ("submitted   "+www.text);
 		
-		www = new WWW ("www.leaderboard.example/mobile/update.php", form);
+		www = new WWW ("http://www.leaderboard.example/mobile/update.php", form);
 		
 		yield return www;
 		

@@ -141,11 +141,11 @@ public class EleMode : MonoBehaviour {
 	
 	public static void GetRandomPicks(){
 		int ele=EleLogic.GetRandomElementEssence();
-		EleLogic.GainElement(ele);
+		if(ele>=0 && ele<6) EleLogic.GainElement(ele);
 		
 		if(GameControl.GetStartMana()>1){
 			ele=EleLogic.GetRandomElementEssence();
-			EleLogic.GainElement(ele);
+			if(ele>=0 && ele<6) EleLogic.GainElement(ele);
 		}
 		
 		GameControl.SetStartMana(0);

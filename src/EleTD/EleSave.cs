@@ -31,6 +31,7 @@ public class EleSave : MonoBehaviour {
 		
 		PlayerPrefs.SetInt("EleGold", ResourceManager.GetResourceValue(0));
 		PlayerPrefs.SetInt("EleEssence",ResourceManager.GetResourceValue(1));
+		PlayerPrefs.SetInt("ElePureEssence",EleLogic.essence);
 		
 		PlayerPrefs.SetInt("EleScore",EleScoreManager.GetScore());
 
@@ -41,7 +42,7 @@ public class EleSave : MonoBehaviour {
 		
 		string prefTwr="EleTower_";
 		
-		List<UnitTower> towerList=BuildManager.GetAllTowerList();
+		List<UnitTower> towerList=BuildManager.GetAllTowerList().FindAll(x=>x!=null && !x.isClone);
 		PlayerPrefs.SetInt(prefTwr+"Count", towerList.Count);
 		for(int i=0; i<towerList.Count; i++){
 			if(towerList[i]==null)continue;
@@ -86,6 +87,7 @@ public class EleSave : MonoBehaviour {
 		tempResourceValues.Add (gold);
 		tempResourceValues.Add (essence);
 		ResourceManager.SetResourceVal(tempResourceValues);
+		EleLogic.essence=PlayerPrefs.GetInt("ElePureEssence", 2);
 		
 		EleScoreManager.SetScore(PlayerPrefs.GetInt("EleScore"));
 	

@@ -252,7 +252,7 @@ namespace TDTK {
 						}
 					}
 					else{
-						Vector3 pos=dummyT.TransformPoint(new Vector3(-loops+i*gridSize/2, 0, loops)*gridSize);	
+						Vector3 pos=dummyT.TransformPoint(new Vector3(-loops+i, 0, loops)*gridSize);	
 						dummyT.position=pos;
 						
 						list.Add(pos);

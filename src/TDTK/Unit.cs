@@ -310,7 +310,7 @@ namespace TDTK {
 			// Scales damage by the modifier for this unit's armor against dmgType before the plain
 			// overload applies and logs it; 10 damage at modifier 1.5 becomes 15.
 			float modifier=DamageTable.GetModifier(armorType, dmgType);
-			ApplyDamage(dmg*modifier, dmgSrc, null);
+			ApplyDamage(dmg*modifier, dmgSrc, tower);
 		}
 		
 		

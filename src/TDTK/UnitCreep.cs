@@ -128,6 +128,7 @@ namespace TDTK {
 
             invincible=false;
 
+            healedAmount=0;
 
             if(fast) StartCoroutine(FastCreepRoutine());
 
@@ -333,7 +334,7 @@ namespace TDTK {
 
 
             Vector3 offset=(path.GetWPPos(waypointID)-thisT.position).normalized;
-            offset=new Vector3(offset.z, 0, offset.x);
+            offset=new Vector3(offset.z, 0, -offset.x);
             int multiplier=UnityEngine.Random.Range(0f,1f)>0.5f ? 1 : -1;
 
             Vector3 pos1= thisT.TransformPoint((offset)*0.65f*multiplier);
@@ -441,6 +442,7 @@ namespace TDTK {
             fireTowerHit=0;
             spAnim.SetTint(Color.white);
             flameThrowerBuffList=new List<int>();
+            FlameThrowerTowers=new List<UnitTower>();
             if(flameThrowerEff!=null){ ObjectPoolManager.Unspawn(flameThrowerEff);  flameThrowerEff=null; }
 
             jinxed=false;
@@ -501,8 +503,8 @@ namespace TDTK {
 
             float totalDamage=0;
             for(int i=0; i<flameThrowerBuffList.Count; i++){
-                tower.level=flameThrowerBuffList[i];
-                totalDamage+=tower.abilityDamage*flameThrowerBuffList.Count;
+                int buff=flameThrowerBuffList[i];
+                totalDamage+=tower.abilityDamage*buff;
             }
             
             List<UnitCreep> list=GameControl.GetUnitWithinRange<UnitCreep>(thisT.position, GameControl.CreepMask, tower.abilityRange, 0);

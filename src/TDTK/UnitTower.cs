@@ -890,6 +890,7 @@ namespace TDTK {
             if (UIMainControl.GetSelectedTower() == this) UIMainControl.ClearSelectedTower();
             
             SelectionControl.RemoveSelectedTower(this);
+            BuildManager.RemoveTower(this);
             Destroy(thisObj);
         }
 

@@ -22,6 +22,7 @@ namespace Assets.TowerDefinitions
                     if (elementCount == 0)
                     {
                         if (level == 1) cost = 50;
+                        else if (level == 2) cost = 80;
                     }
                     else if (elementCount == 1)
                     {
