@@ -70,12 +70,12 @@ public class CreepSpriteAnimation : MonoBehaviour{
 	}
 	
 	public void ChangeDirection(Vector3	destination){
-		Vector3 dir=thisT.position;
+		Vector3 pos=thisT.position;
 		// Heights are flattened so only the yaw decides the sprite. For example, a destination
 		// straight along +x gives a yaw of 90, which falls to the last branch: back sprite,
 		// mirrored.
-		destination.y=0; dir.y=0;
-		Quaternion targetRot=Quaternion.LookRotation(destination-dir);
+		destination.y=0; pos.y=0;
+		Quaternion targetRot=Quaternion.LookRotation(destination-pos);
 		float val=targetRot.eulerAngles.y;
 		if(val>90 && val<=180){ //furtherest away (back)
 			thisT.localScale=new Vector3(1,1,1)*spriteScale;
@@ -109,12 +109,12 @@ public class CreepSpriteAnimation : MonoBehaviour{
 	
 	public IEnumerator _Dead(){
 		hover.enabled=false;
-		float duration=0;
-		while(duration<1){
-			spRenderer.color=new Color(spRenderer.color.r, spRenderer.color.g, spRenderer.color.b, Mathf.Lerp(1,0,duration));
+		float progress=0;
+		while(progress<1){
+			spRenderer.color=new Color(spRenderer.color.r, spRenderer.color.g, spRenderer.color.b, Mathf.Lerp(1,0,progress));
 			// Progress advances by deltaTime/0.35 per frame, so alpha goes from 1 toward 0 over
 			// about 0.35 seconds.
-			duration+=Time.deltaTime*(1/fadeDuration);
+			progress+=Time.deltaTime*(1/fadeDuration);
 			yield return null;
 		}
 	}

@@ -19,14 +19,14 @@ public class EleIceSO : MonoBehaviour{
 		StartCoroutine(ExpandSize());
 	}
 	private IEnumerator ExpandSize(){
-		float duration=0;
+		float progress=0;
 		float size=min;
-		while(duration<1){
-			size=Mathf.Lerp(min,max,duration);
+		while(progress<1){
+			size=Mathf.Lerp(min,max,progress);
 			pSystem.startSize=size*2;
 			// Progress moves at half of deltaTime per frame, so the growth takes about two
 			// seconds.
-			duration+=Time.deltaTime*0.5f;
+			progress+=Time.deltaTime*0.5f;
 			yield return null;
 		}
 	}

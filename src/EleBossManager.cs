@@ -25,12 +25,12 @@ public class EleBossManager: MonoBehaviour{
 	// summon boss.
 	public static void SpawnBoss(int type) { instance._SpawnBoss(type); }
 	public void _SpawnBoss(int type){
-		int mStarded      = GameControl.GetMana();					// mana
+		int mana          = GameControl.GetMana();					// mana
 		// The wave ID is offset by one so the checks and scaling use a 1-based wave number.
 		int currentWave   = SpawnManager.GetCurrentWaveID()+1;		// wave
 		int level         = EleTD.EleLogic.GetPlayerElementProgress(type);  // element level
 		bool hasTheGameStarted = GameControl.IsGameStarted();	// wave has started?
-		string spawnReason = GetMessage(mStarded, level, currentWave, activeUnit, hasTheGameStarted);
+		string spawnReason = GetMessage(mana, level, currentWave, activeUnit, hasTheGameStarted);
 		// Any non-empty message blocks the summon before mana is spent.
 		if(spawnReason!= string.Empty){
 			GameControl.DisplayMessage(spawnReason);
@@ -45,7 +45,7 @@ public class EleBossManager: MonoBehaviour{
 
 		GameControl.GainMana(-1);
 
-		float hp = GetBoseHP(level);
+		float hp = GetBossHP(level);
 		// HP grows by 1.5 times for each full step of 5 waves above wave 5. For example, a level 1
 		// boss at wave 12 goes 5000, then 7500 at wave 7, then 11250 at wave 2.
 		while(currentWave>5){
@@ -61,7 +61,7 @@ public class EleBossManager: MonoBehaviour{
 		int level = EleTD.EleLogic.GetPlayerElementProgress(type);
 		CreepSpritePair csPair = _CreepSpriteManager.GetBossSprite(type, level);
 		activeUnit = SpawnManager.SpawnBossUnit(
-			creepPrefab, level + 1, type, GetBoseHP(level), GetMoveSpeed(), csPair);
+			creepPrefab, level + 1, type, GetBossHP(level), GetMoveSpeed(), csPair);
 		return activeUnit;
 	}
 
@@ -82,7 +82,7 @@ public class EleBossManager: MonoBehaviour{
 		instance.activeUnit = null;
 	}
 
-	public static float GetBoseHP(int level) {
+	public static float GetBossHP(int level) {
 		// Level 0, and any level other than 1 or 2, gives 1000.
 		float hp = 1000f;
 		if( level == 1 )

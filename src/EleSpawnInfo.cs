@@ -130,10 +130,10 @@ public class EleSpawnInfo : MonoBehaviour
         waveID += 1; 
         
         //last wave index: express 29, classic 54
-        int ROUND_SIZE = EleMode.InExpressMode() ? Setting.NUMBER_OF_ROUND - 1 : Setting.NUMBER_OF_ROUND_ENDLESS - 1;
+        int lastWaveIndex = EleMode.InExpressMode() ? Setting.NUMBER_OF_ROUND - 1 : Setting.NUMBER_OF_ROUND_ENDLESS - 1;
 
         //wave index is capped at the last round
-        int modWave = Mathf.Min(waveID - 1, ROUND_SIZE);
+        int modWave = Mathf.Min(waveID - 1, lastWaveIndex);
 
         //base hp for the wave
         float foeHP = mode.GetWaveHp(modWave);
@@ -176,7 +176,7 @@ public class EleSpawnInfo : MonoBehaviour
         subwave.specialAB = creepABList[modWave];
         subwave.eleType = GetWaveTypeIndex(modWave);
 
-        CreepSpritePair cAsset = _CreepSpriteManager.SetupSprite(GetWaveTypeIndex(modWave));
+        CreepSpritePair cAsset = _CreepSpriteManager.GetCreepSprite(GetWaveTypeIndex(modWave));
         subwave.spriteF = cAsset.spriteF;
         subwave.spriteB = cAsset.spriteB;
         subwave.spriteScale = cAsset.scale;

@@ -9,16 +9,16 @@ public class Hover : MonoBehaviour {
     private Vector3 defaultPos;
     public float magnitude = 1f;
     public float frequency = 6.5f;
-    private float offset1;
+    private float offset;
 
     void Start () {
 		thisT=transform;
         defaultPos = thisT.localPosition;
-		offset1=Random.Range(-frequency, frequency);
+		offset=Random.Range(-frequency, frequency);
     }
     
     void Update () {
-        float y = magnitude * Mathf.Sin ( frequency * Time.time + offset1);
+        float y = magnitude * Mathf.Sin ( frequency * Time.time + offset);
         thisT.localPosition = defaultPos + new Vector3 (0, y, 0);
     }
 }

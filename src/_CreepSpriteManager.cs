@@ -25,7 +25,7 @@ public class _CreepSpriteManager : MonoBehaviour {
 		instance=this;
 	}
 	
-	public static CreepSpritePair SetupSprite(int type){
+	public static CreepSpritePair GetCreepSprite(int type){
 		return instance.creepSpriteList[type];
 	}
 	

@@ -76,15 +76,15 @@ public class UIGameOverMenu : MonoBehaviour{
 		
 		// The headline score comes from EleScoreManager, while the total comes from GameControl's
 		// GameScore.
-		string ls=FormatScore(EleScoreManager.GetScore());
-		string bs=FormatScore(score.totalScore);
+		string scoreText=FormatScore(EleScoreManager.GetScore());
+		string totalScoreText=FormatScore(score.totalScore);
 
-		lbScore.text="Your score: "+ls;
+		lbScore.text="Your score: "+scoreText;
 		
 		lbNetworth.text="Networth Bonus: +"+score.worthBonus;
 		lbSpeed.text="Speed Multiplier: x"+score.speedMul.ToString("f1");
 		lbBossBonus.text="Bonus Wave: "+score.bossBonus;
-		lbTotalScore.text="Total Score: "+bs;
+		lbTotalScore.text="Total Score: "+totalScoreText;
 		
 		isOn=true;
 		thisObj.SetActive(isOn);
@@ -92,25 +92,25 @@ public class UIGameOverMenu : MonoBehaviour{
 
 	/// <summary>
 	/// Splits the score into groups of three digits: the leading group is unpadded and later groups
-	/// are zero-padded. Example: 1234005 gives t=1, h=234 and a remainder of 5, which formats as
-	/// "1,234,005". 1000000005 gives m=1, t=0 and h=0, which formats as "1,000,000,005". A negative
-	/// score passes no branch and prints plainly.
+	/// are zero-padded. Example: 1234005 gives millions=1, thousands=234 and a remainder of 5, which
+	/// formats as "1,234,005". 1000000005 gives billions=1, millions=0 and thousands=0, which formats
+	/// as "1,000,000,005". A negative score passes no branch and prints plainly.
 	/// </summary>
 	private string FormatScore(int score){
-		int m=0;
-		int t=0;
-		int h=0;
-		if(score>=1000000000){ m=score/1000000000;  score=score%1000000000; }
-		if(score>=1000000){ t=score/1000000;  score=score%1000000; }
-		if(score>=1000){ h=score/1000;  score=score%1000; }
+		int billions=0;
+		int millions=0;
+		int thousands=0;
+		if(score>=1000000000){ billions=score/1000000000;  score=score%1000000000; }
+		if(score>=1000000){ millions=score/1000000;  score=score%1000000; }
+		if(score>=1000){ thousands=score/1000;  score=score%1000; }
 		
 		string s=string.Empty;
-		if(m>0) s+=m+",";
-		if(m>0) s+=t.ToString("000")+",";
-		else if(t>0) s+=t+",";
-		if(m>0 || t>0) s+=h.ToString("000")+",";
-		else if(h>0) s+=h+",";
-		s+=(m>0 || t>0 || h>0) ? score.ToString("000") : score.ToString();
+		if(billions>0) s+=billions+",";
+		if(billions>0) s+=millions.ToString("000")+",";
+		else if(millions>0) s+=millions+",";
+		if(billions>0 || millions>0) s+=thousands.ToString("000")+",";
+		else if(thousands>0) s+=thousands+",";
+		s+=(billions>0 || millions>0 || thousands>0) ? score.ToString("000") : score.ToString();
 		return s;
 	}
 	

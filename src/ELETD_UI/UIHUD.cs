@@ -209,9 +209,9 @@ public class UIHUD: MonoBehaviour{
 		}
 		
 		
-		float v=GameControl.GetInterestTimer();
+		float interestTimer=GameControl.GetInterestTimer();
 		// Example: a timer of 3 with a duration of 10 sets the slider to 0.7.
-		interestSlider.value=1f-v/GameControl.GetInterestDuration();
+		interestSlider.value=1f-interestTimer/GameControl.GetInterestDuration();
 		
 		lbScore.text="Score: "+score;
 	}

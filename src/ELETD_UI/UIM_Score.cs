@@ -81,9 +81,9 @@ public class UIM_Score : MonoBehaviour {
 			itemList[i].bg.enabled=i%2==0;
 		}
 		
-		int a=UnityEngine.Random.Range(1000000, 9999999);
+		int firstRank=UnityEngine.Random.Range(1000000, 9999999);
 		for(int i=0; i<itemList.Count; i++){
-			itemList[i].labelRank.text=(a+i).ToString();
+			itemList[i].labelRank.text=(firstRank+i).ToString();
 		}
 		
 		OnModeButton();

@@ -154,16 +154,16 @@ namespace ELETD_UI{
 		}
 
 		public void OnMusicButton(GameObject butObj, int pointerID){
-			bool b=AudioManager.GetMusic();
-			b=!b;
-			AudioManager.SetMusic(b);  
-			UpdateMusicButton(b);
+			bool musicOn=AudioManager.GetMusic();
+			musicOn=!musicOn;
+			AudioManager.SetMusic(musicOn);  
+			UpdateMusicButton(musicOn);
 		}
 		public void OnSFXButton(GameObject butObj, int pointerID){
-			bool b=AudioManager.GetSFX();
-			b=!b;
-			AudioManager.SetSFX(b);
-			UpdateSFXButton(b);
+			bool sfxOn=AudioManager.GetSFX();
+			sfxOn=!sfxOn;
+			AudioManager.SetSFX(sfxOn);
+			UpdateSFXButton(sfxOn);
 		}
 		
 		/// <summary>

@@ -95,21 +95,21 @@ namespace ELETD_UI{
 					
 					UnitTower tower = SelectionControl.GetSelectedTower();
 					
-					int dmg=-1;
-					if(buttonID==1) dmg=5;
-					else if(buttonID==2) dmg=6;
-					else dmg=buttonID-2;
+					int ele=-1;
+					if(buttonID==1) ele=5;
+					else if(buttonID==2) ele=6;
+					else ele=buttonID-2;
 					
 					if(tower.type==_TowerType.Periodic || tower.type==_TowerType.Cannon){
-						UITowerInfo.ShowCompositeUpgrade(tower, dmg);
+						UITowerInfo.ShowCompositeUpgrade(tower, ele);
 					}
 					else{
 						List<int> eleTower=new List<int>(tower.eleList);
-						eleTower.Add(dmg);
+						eleTower.Add(ele);
 						
 						_TowerType newTowerType=EleLogic.GetTowerType(eleTower);
-						UnitTower upgradedClone=BuildManager.GetTowerListDB()[(int)newTowerType];
-						UITowerInfo.ShowUpgrade(upgradedClone);
+						UnitTower upgradedPrefab=BuildManager.GetTowerListDB()[(int)newTowerType];
+						UITowerInfo.ShowUpgrade(upgradedPrefab);
 					}
 				}
 			}
@@ -180,28 +180,28 @@ namespace ELETD_UI{
 						for(int i=0; i<2; i++) combineCost[i]*=maxInstant;
 						ResourceManager.SpendResource(combineCost);
 
-						int dmg=-1;
-						if(buttonID==1) dmg=5;
-						else if(buttonID==2) dmg=6;
-						else dmg=buttonID-2;
+						int ele=-1;
+						if(buttonID==1) ele=5;
+						else if(buttonID==2) ele=6;
+						else ele=buttonID-2;
 						
 						UIMainControl.ClearSelectedTower(true);
 						SelectionControl.ClearSelectedTower();
 						
 						if(tower.type==_TowerType.Periodic || tower.type==_TowerType.Cannon){
 							for(int i=0; i<maxInstant; i++){
-								towers[i].UpgradeWithElement(dmg);
+								towers[i].UpgradeWithElement(ele);
 							}
 						}
 						else{
 							List<int> eleTower=new List<int>(tower.eleList);
-							eleTower.Add(dmg);
+							eleTower.Add(ele);
 							
 							_TowerType newTowerType=EleLogic.GetTowerType(eleTower);
-							UnitTower upgradedClone=BuildManager.GetTowerListDB()[(int)newTowerType];
+							UnitTower upgradedPrefab=BuildManager.GetTowerListDB()[(int)newTowerType];
 							
 							for(int i=0; i<maxInstant; i++){
-								towers[i].nextLevelTower=upgradedClone;
+								towers[i].nextLevelTower=upgradedPrefab;
 								towers[i]=towers[i].Upgrade();
 							}
 						}

@@ -298,9 +298,9 @@ public class EleLeaderBoard : MonoBehaviour {
 	
 	
 	public IEnumerator RetrieveExpress () {
-		string retrieveURLClassic = "http://www.leaderboard.example/mobile/express-get.php";
+		string retrieveURLExpress = "http://www.leaderboard.example/mobile/express-get.php";
 		
-		WWW www = new WWW (retrieveURLClassic);
+		WWW www = new WWW (retrieveURLExpress);
 		
 		yield return www;
 		

@@ -133,14 +133,14 @@ public class AttackInstance{
 	public void HitMissed(){
 		if(!EleTD.EleMode.InDevMode()) return;
 		string dmgTypeText="(" + DamageTable.GetDamageName(srcUnit.damageType) + ")";
-		UILog.Show1(grey+srcUnit.unitName+dmgTypeText+" attacks "+tgtUnit.unitName+" and missed. "+endCol);
+		UILog.Show(grey+srcUnit.unitName+dmgTypeText+" attacks "+tgtUnit.unitName+" and missed. "+endCol);
 	}
 
 	public void HitDead()
 	{
 		if (!EleTD.EleMode.InDevMode()) return;
 		string dmgTypeText = "(" + DamageTable.GetDamageName(srcUnit.damageType) + ")";
-		UILog.Show1(grey + srcUnit.unitName + dmgTypeText + " attacks " + tgtUnit.unitName + " for " + damage + ". Target already dead." + endCol);
+		UILog.Show(grey + srcUnit.unitName + dmgTypeText + " attacks " + tgtUnit.unitName + " for " + damage + ". Target already dead." + endCol);
 	}
 
 	public void HitInvincible(){
@@ -149,7 +149,7 @@ public class AttackInstance{
 		if (srcUnit == null) return;
 		if (tgtUnit == null) return;
 		string dmgTypeText="(" + DamageTable.GetDamageName(srcUnit.damageType) + ")";
-		UILog.Show1(grey+srcUnit.unitName+dmgTypeText+" attacks "+tgtUnit.unitName+" for "+damage+". Target is invincible." + endCol);
+		UILog.Show(grey+srcUnit.unitName+dmgTypeText+" attacks "+tgtUnit.unitName+" for "+damage+". Target is invincible." + endCol);
 	}
 
 	public void Hit(){
@@ -158,7 +158,7 @@ public class AttackInstance{
 		if (srcTower != null && tgtUnit != null)
 		{
 			string dmgTypeText = "(" + DamageTable.GetDamageName(srcUnit.damageType) + ")";
-			UILog.Show1(srcUnit.unitName + " - lvl"+ srcUnit.GetLevel() +" " + dmgTypeText + " attacks " + tgtUnit.unitName + " for " + damage + ". " + destroyStr);
+			UILog.Show(srcUnit.unitName + " - lvl"+ srcUnit.GetLevel() +" " + dmgTypeText + " attacks " + tgtUnit.unitName + " for " + damage + ". " + destroyStr);
 
 			UnitCreep targetCreep = tgtUnit.GetUnitCreep();
 			_TowerType TowerType = srcTower.type;

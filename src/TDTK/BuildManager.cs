@@ -190,15 +190,15 @@ namespace TDTK {
 		}
 		
 		
-		private bool initPlatform=false;
+		private bool initMask=false;
 		private LayerMask maskPlatformTower;
 		/// <summary>
 		/// Builds the combined platform-and-tower mask once. Because towers are in the mask, a
 		/// tower standing on a platform blocks the spot under it.
 		/// </summary>
 		private void InitMask(){
-			if(initPlatform) return;
-			initPlatform=true;
+			if(initMask) return;
+			initMask=true;
 		
 			LayerMask maskTower = 1<< LayerManager.LayerTower();
 			LayerMask maskPlatform = 1<< LayerManager.LayerPlatform();
@@ -370,9 +370,9 @@ namespace TDTK {
 			UnitTower tower=GetSampleTower(ID);
 			List<int> cost=tower.GetCost();
 			
-			int numRsc0=(cost[1]==0) ? posList.Count : Mathf.FloorToInt(ResourceManager.GetResourceList()[1].value/cost[1]);
-			int numRsc1=Mathf.FloorToInt(ResourceManager.GetResourceList()[0].value/cost[0]);
-			int numCanBuild=Mathf.Min(numRsc1, numRsc0);
+			int numRsc1=(cost[1]==0) ? posList.Count : Mathf.FloorToInt(ResourceManager.GetResourceList()[1].value/cost[1]);
+			int numRsc0=Mathf.FloorToInt(ResourceManager.GetResourceList()[0].value/cost[0]);
+			int numCanBuild=Mathf.Min(numRsc0, numRsc1);
 			
 			numCanBuild=Mathf.Min(posList.Count, numCanBuild);
 			bool allBuilt=(numCanBuild==posList.Count);

@@ -128,7 +128,7 @@ public class EleTowerMechanicManager {
 	}
 	
 	private static void Log(UnitTower tower, string text){
-		UILog.Show1(grey+tower.unitName+" - lvl"+tower.level+" "+text+endCol);
+		UILog.Show(grey+tower.unitName+" - lvl"+tower.level+" "+text+endCol);
 	}
 }
 }

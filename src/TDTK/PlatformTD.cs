@@ -25,12 +25,12 @@ public class PlatformTD : MonoBehaviour {
 		
 		// The camera's forward axis in world space; the copy is then moved five times this vector
 		// along it.
-		Vector3 pos = Camera.main.transform.TransformPoint(new Vector3(0, 0, 1)) - Camera.main.transform.position;
+		Vector3 camForward = Camera.main.transform.TransformPoint(new Vector3(0, 0, 1)) - Camera.main.transform.position;
 		
 		//so while it is built under the platform, it will stay parented under the platform
 		trans.parent=thisT;
 		//then translated toward the camera
-		trans.Translate(pos*5, Space.World);
+		trans.Translate(camForward*5, Space.World);
 		
 		thisObj.GetComponent<Renderer>().enabled=false;
 	}

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 
 namespace TDTK {
 	public class UILog {
-		public static void Show1(string msg){
+		public static void Show(string msg){
 			Debug.Log(Regex.Replace(msg, "</?color[^>]*>", ""));
 		}
 	}

@@ -327,9 +327,9 @@ namespace TDTK {
 				Dead();
 			}
 			
-			if(alreadyDead) UILog.Show1(grey+dmgSrc+" damages "+unitName+" for "+dmg+". Target already dead."+endCol);
-			else if(dead)   UILog.Show1(grey+dmgSrc+" damages "+unitName+" for "+dmg+". "+endCol+red+"target is destroyed."+endCol);
-			else            UILog.Show1(grey+dmgSrc+" damages "+unitName+" for "+dmg+". "+endCol); 
+			if(alreadyDead) UILog.Show(grey+dmgSrc+" damages "+unitName+" for "+dmg+". Target already dead."+endCol);
+			else if(dead)   UILog.Show(grey+dmgSrc+" damages "+unitName+" for "+dmg+". "+endCol+red+"target is destroyed."+endCol);
+			else            UILog.Show(grey+dmgSrc+" damages "+unitName+" for "+dmg+". "+endCol); 
 		}
 		
 		
@@ -365,7 +365,7 @@ namespace TDTK {
 		/// Returns true only on the first call, so overrides can call this and run their death
 		/// logic once.
 		/// </summary>
-		public virtual bool Dead(Unit killlerUnit=null){
+		public virtual bool Dead(Unit killerUnit=null){
 			if(dead) return false;  //return false because dead=true;
 			
 			dead=true;

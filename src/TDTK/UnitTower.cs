@@ -553,9 +553,9 @@ namespace TDTK {
             if ((type == _TowerType.Arrow || type == _TowerType.Cannon) && level == 1)
                 return new List<int> {75, 0};
 
-            var c = Assets.TowerDefinitions.TowerUtility.GetCombineCost(level, type);
+            var combineCost = Assets.TowerDefinitions.TowerUtility.GetCombineCost(level, type);
 
-            return new List<int> {c, 0};
+            return new List<int> {combineCost, 0};
         }
 
         public List<int> GetCost() {
@@ -571,10 +571,10 @@ namespace TDTK {
             if ((type == _TowerType.Arrow || type == _TowerType.Cannon) && level == 2)
                 return new List<int> {125, 0};
 
-            var v = Assets.TowerDefinitions.TowerUtility.GetSellValue(level, type);
+            var sellValue = Assets.TowerDefinitions.TowerUtility.GetSellValue(level, type);
 
             return new List<int>(new[] {
-                v,
+                sellValue,
                 type == _TowerType.Periodic ? 1 : 0
             });
         }
@@ -585,16 +585,16 @@ namespace TDTK {
 
             var value = new List<int>();
 
-            var v = Assets.TowerDefinitions.TowerUtility.GetSellValue(level, type);
-            v = (int)Mathf.Round(v * Assets.TowerDefinitions.TowerUtility.GetSellMultiplier(EleMode.InRandomMode(), eleList.Count, type));
+            var sellValue = Assets.TowerDefinitions.TowerUtility.GetSellValue(level, type);
+            sellValue = (int)Mathf.Round(sellValue * Assets.TowerDefinitions.TowerUtility.GetSellMultiplier(EleMode.InRandomMode(), eleList.Count, type));
 
-            value.Add(Mathf.RoundToInt(v));
+            value.Add(Mathf.RoundToInt(sellValue));
             value.Add(type == _TowerType.Periodic || level > 3 ? 1 : 0);
 
             return value;
         }
 
-        public override bool Dead(Unit killlerUnit = null) {
+        public override bool Dead(Unit killerUnit = null) {
             if (!base.Dead()) return false;
 
             StartCoroutine(_SoldFadeOut());
@@ -809,9 +809,9 @@ namespace TDTK {
         }
 
         public void MagicActivate() {
-            var ERPE = magicRangeExtension - 75f;
+            var newExtension = magicRangeExtension - 75f;
 
-            if (minRange < range + ERPE) magicRangeExtension = ERPE;
+            if (minRange < range + newExtension) magicRangeExtension = newExtension;
             else magicRangeExtension = -900f;
 
             if (SelectionControl.IsTowerSelected(this)) SelectionControl.RefreshTowerSelection();
@@ -846,9 +846,9 @@ namespace TDTK {
         }
 
         public void TidalActivate() {
-            var ERPE = tidalAOEReduction + 10f;
+            var newReduction = tidalAOEReduction + 10f;
 
-            tidalAOEReduction = ERPE != aoeRadius ? ERPE : 0;
+            tidalAOEReduction = newReduction != aoeRadius ? newReduction : 0;
 
             if (tidalAOEReduction != 0) tidalDmgAddition += abilityDamage;
         }

@@ -15,8 +15,8 @@ namespace Assets.TowerDefinitions
             int cost = 0;
             if (item != null)
             {
-                var levelCost = item.LevelStats.FirstOrDefault(x => x.Level == level);
-                if (levelCost != null)
+                var levelStat = item.LevelStats.FirstOrDefault(x => x.Level == level);
+                if (levelStat != null)
                 {
                     var elementCount = item.ElementList.Count();
                     if (elementCount == 0)
@@ -58,8 +58,8 @@ namespace Assets.TowerDefinitions
             int sell = 0;
             if (item != null)
             {
-                var levelCost = item.LevelStats.FirstOrDefault(x => x.Level == level);
-                if (levelCost != null)
+                var levelStat = item.LevelStats.FirstOrDefault(x => x.Level == level);
+                if (levelStat != null)
                 {
                     var elementCount = item.ElementList.Count();
                     if (elementCount == 0)
@@ -101,8 +101,8 @@ namespace Assets.TowerDefinitions
             int cost = 0;
             if (item != null)
             {
-                var levelCost = item.LevelStats.FirstOrDefault(x => x.Level == level);
-                if (levelCost != null)
+                var levelStat = item.LevelStats.FirstOrDefault(x => x.Level == level);
+                if (levelStat != null)
                 {
                     var elementCount = item.ElementList.Count();
 
