@@ -140,74 +140,74 @@ public class EleShootObjectManager : MonoBehaviour
         //normal type
         GameObject tempObj = null;
         Vector3 away = new Vector3(0, 99999, 0);
-        tempObj = (GameObject)Instantiate(compositeSO.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(compositeSO.gameObject, away, Quaternion.identity);
         compositeSOSE = tempObj.GetComponent<ShootObject>();
         compositeSOSE.hitEffect = compositeSE;
         tempObj.SetActive(false);
 
-        tempObj = (GameObject)Instantiate(compositeSOW.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(compositeSOW.gameObject, away, Quaternion.identity);
         compositeSOSEW = tempObj.GetComponent<ShootObject>();
         compositeSOSEW.hitEffect = compositeSEW;
         tempObj.SetActive(false);
 
-        tempObj = (GameObject)Instantiate(compositeSOF.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(compositeSOF.gameObject, away, Quaternion.identity);
         compositeSOSEF = tempObj.GetComponent<ShootObject>();
         compositeSOSEF.hitEffect = compositeSEF;
         tempObj.SetActive(false);
 
-        tempObj = (GameObject)Instantiate(compositeSON.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(compositeSON.gameObject, away, Quaternion.identity);
         compositeSOSEN = tempObj.GetComponent<ShootObject>();
         compositeSOSEN.hitEffect = compositeSEN;
         tempObj.SetActive(false);
 
-        tempObj = (GameObject)Instantiate(compositeSOE.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(compositeSOE.gameObject, away, Quaternion.identity);
         compositeSOSEE = tempObj.GetComponent<ShootObject>();
         compositeSOSEE.hitEffect = compositeSEE;
         tempObj.SetActive(false);
 
-        tempObj = (GameObject)Instantiate(compositeSOL.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(compositeSOL.gameObject, away, Quaternion.identity);
         compositeSOSEL = tempObj.GetComponent<ShootObject>();
         compositeSOSEL.hitEffect = compositeSEL;
         tempObj.SetActive(false);
 
-        tempObj = (GameObject)Instantiate(compositeSOD.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(compositeSOD.gameObject, away, Quaternion.identity);
         compositeSOSED = tempObj.GetComponent<ShootObject>();
         compositeSOSED.hitEffect = compositeSED;
         tempObj.SetActive(false);
 
         //periodic type
 
-        tempObj = (GameObject)Instantiate(periodicSO.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(periodicSO.gameObject, away, Quaternion.identity);
         periodicSOSE = tempObj.GetComponent<ShootObject>();
         periodicSOSE.hitEffect = periodicSE;
         tempObj.SetActive(false);
 
-        tempObj = (GameObject)Instantiate(waterSO.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(waterSO.gameObject, away, Quaternion.identity);
         waterSOSE = tempObj.GetComponent<ShootObject>();
         waterSOSE.hitEffect = waterSE;
         tempObj.SetActive(false);
 
-        tempObj = (GameObject)Instantiate(fireSO.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(fireSO.gameObject, away, Quaternion.identity);
         fireSOSE = tempObj.GetComponent<ShootObject>();
         fireSOSE.hitEffect = fireSE;
         tempObj.SetActive(false);
 
-        tempObj = (GameObject)Instantiate(natureSO.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(natureSO.gameObject, away, Quaternion.identity);
         natureSOSE = tempObj.GetComponent<ShootObject>();
         natureSOSE.hitEffect = natureSE;
         tempObj.SetActive(false);
 
-        tempObj = (GameObject)Instantiate(earthSO.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(earthSO.gameObject, away, Quaternion.identity);
         earthSOSE = tempObj.GetComponent<ShootObject>();
         earthSOSE.hitEffect = earthSE;
         tempObj.SetActive(false);
 
-        tempObj = (GameObject)Instantiate(lightSO.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(lightSO.gameObject, away, Quaternion.identity);
         lightSOSE = tempObj.GetComponent<ShootObject>();
         lightSOSE.hitEffect = lightSE;
         tempObj.SetActive(false);
 
-        tempObj = (GameObject)Instantiate(darkSO.gameObject, away, Quaternion.identity);
+        tempObj = Instantiate(darkSO.gameObject, away, Quaternion.identity);
         darkSOSE = tempObj.GetComponent<ShootObject>();
         darkSOSE.hitEffect = darkSE;
         tempObj.SetActive(false);

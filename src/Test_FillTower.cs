@@ -30,7 +30,7 @@ public class Test_FillTower : MonoBehaviour {
 		for(int i=0; i<transformList.Count; i++){
 			// Each copy is turned 45 degrees about y, then initialised, built and passed to
 			// EleTowerSetup.GetTowerStats in that order.
-			GameObject towerObj=(GameObject)Instantiate(towerPrefabList[towerIdx].gameObject, transformList[i].position, Quaternion.Euler(0,45,0));
+			GameObject towerObj=Instantiate(towerPrefabList[towerIdx].gameObject, transformList[i].position, Quaternion.Euler(0,45,0));
 			
 			UnitTower tower=towerObj.GetComponent<UnitTower>();
 			tower.InitTower(0);

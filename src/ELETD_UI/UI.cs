@@ -14,7 +14,7 @@ namespace ELETD_UI{
 	public class UI {
 		
 	    public static GameObject Clone(GameObject srcObj, string name="", Vector3 posOffset=new Vector3()){
-	        GameObject newObj=(GameObject)GameObject.Instantiate(srcObj);
+	        GameObject newObj=GameObject.Instantiate(srcObj);
 	        // An empty name keeps the source's name; the copy shares its parent, sits at its
 	        // position plus posOffset, and has its scale reset to one.
 	        newObj.name=(name==string.Empty ? srcObj.name : name);

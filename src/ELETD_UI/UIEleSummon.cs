@@ -67,7 +67,7 @@ public class UIEleSummon : MonoBehaviour{
 		rectT=thisObj.GetComponent<RectTransform>();
 		
 		canvasGroup=thisObj.GetComponent<CanvasGroup>();
-		if(canvasGroup==null) canvasGroup=thisObj.AddComponent<CanvasGroup>() as CanvasGroup;
+		if(canvasGroup==null) canvasGroup=thisObj.AddComponent<CanvasGroup>();
 		
 		//Initiating all of the UIButtons in buttonList
 		for(int i=0; i<7; i++){
@@ -192,8 +192,7 @@ public class UIEleSummon : MonoBehaviour{
 			buttonList[i].label.text=value.ToString();
 		}
 		
-		int value2 = ResourceManager.GetResourceValue(1);
-		buttonList[buttonList.Count-1].label.text=value2.ToString();
+		buttonList[buttonList.Count-1].label.text=ResourceManager.GetResourceValue(1).ToString();
 		// Whether essence can be bought depends only on EleLogic.CanUnlockEssence.
 		buttonList[buttonList.Count-1].button.interactable = EleLogic.CanUnlockEssence();
 		

@@ -42,7 +42,7 @@ public class UIGameOverMenu : MonoBehaviour{
 		rectT=thisObj.GetComponent<RectTransform>();
 
 		canvasGroup=thisObj.GetComponent<CanvasGroup>();
-		if(canvasGroup==null) canvasGroup=thisObj.AddComponent<CanvasGroup>() as CanvasGroup;
+		if(canvasGroup==null) canvasGroup=thisObj.AddComponent<CanvasGroup>();
 		canvasGroup.alpha=0;
 		thisObj.SetActive(false);
 		

@@ -56,7 +56,7 @@ public class UIHUD: MonoBehaviour{
 		rectT=thisObj.GetComponent<RectTransform>();
 		
 		canvasGroup=thisObj.GetComponent<CanvasGroup>();
-		if(canvasGroup==null) canvasGroup=thisObj.AddComponent<CanvasGroup>() as CanvasGroup;
+		if(canvasGroup==null) canvasGroup=thisObj.AddComponent<CanvasGroup>();
 		
 		rectT.anchoredPosition=new Vector3(0, 0, 0);
 	}

@@ -24,7 +24,7 @@ public class EleMode : MonoBehaviour {
 	}
 	
 	public static bool InClassicMode(){
-		return ((int)mode==0)?true:false;
+		return (mode==_GameMode.Classic)?true:false;
 	}
 	
 	public static bool InExpressMode(){
@@ -110,7 +110,7 @@ public class EleMode : MonoBehaviour {
 			
 		}
 
-		else if((int)mode==0){
+		else if(mode==_GameMode.Classic){
 			List<int> resourceValues=new List<int>();
 			resourceValues.Add (250);
 			resourceValues.Add (0);

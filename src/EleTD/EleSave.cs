@@ -110,7 +110,7 @@ public class EleSave : MonoBehaviour {
 			Vector3 pos=new Vector3(posX, posY, posZ);
 			
 			UnitTower towerRef=BuildManager.GetTowerPrefab(index);
-			GameObject obj=(GameObject)GameObject.Instantiate(towerRef.gameObject, pos, Quaternion.Euler(0, 45, 0));
+			GameObject obj=GameObject.Instantiate(towerRef.gameObject, pos, Quaternion.Euler(0, 45, 0));
 			BuildManager.PlaceTower(obj.GetComponent<UnitTower>());
 		}
 		if(PlayerPrefs.GetInt("EleBoss")==1){

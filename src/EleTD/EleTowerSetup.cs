@@ -37,7 +37,7 @@ public class EleTowerSetup {
 		
 		string key=type+"_"+level;
 		if(!levelPrefabs.ContainsKey(key)){
-			GameObject obj=(GameObject)Object.Instantiate(TowerDB.Load()[(int)type].gameObject, holder.transform);
+			GameObject obj=Object.Instantiate(TowerDB.Load()[(int)type].gameObject, holder.transform);
 			UnitTower prefab=obj.GetComponent<UnitTower>();
 			prefab.level=level;
 			BuildManager.AddPrefab(prefab);

@@ -350,9 +350,7 @@ namespace TDTK {
 			Vector3 pos=platformT.TransformDirection( new Vector3(xPos, 0, zPos)*_gridSize );
 			pos+= platformT.TransformDirection(new Vector3(xOffset2, 0, zOffset2));
 			
-			Vector3 newPos=pos+platformT.position;
-			
-			return newPos;
+			return pos+platformT.position;
 		}
 
 		
@@ -384,7 +382,7 @@ namespace TDTK {
 				for(int i=0; i<numCanBuild; i++){
 					// The prefab is taken from towerList by position ID while the cost comes from
 					// the sample of the same ID, so both must follow the TowerType order.
-					GameObject obj = (GameObject)Instantiate(instance.towerList[ID].gameObject, posList[i], Quaternion.Euler(0, 45, 0) );
+					GameObject obj = Instantiate(instance.towerList[ID].gameObject, posList[i], Quaternion.Euler(0, 45, 0) );
 					UnitTower script=obj.GetComponent<UnitTower>();
 					script.InitTower(++instance.towerCount);
 					// Stats are applied after InitTower and before Build.
@@ -469,7 +467,7 @@ namespace TDTK {
 		/// </summary>
 		public void CreateSampleTower(UnitTower towerPrefab, List<UnitTower> list){
 			for(int i=0; i<10; i++){
-				GameObject obj=(GameObject)Instantiate(towerPrefab.gameObject);
+				GameObject obj=Instantiate(towerPrefab.gameObject);
 				obj.transform.parent=this.transform;
 				if(obj.GetComponent<Collider>()!=null) Destroy(obj.GetComponent<Collider>());
 				obj.SetActive(false);

@@ -48,7 +48,7 @@ namespace TDTK {
 				
 				//pre-instantiate selectIndicator for the gird indication
 				for(int i=0; i<20; i++){
-					GameObject obj=(GameObject)Instantiate(selectIndicator);
+					GameObject obj=Instantiate(selectIndicator);
 					// Markers are stretched in x and z to the grid size, so a grid size of 2 gives
 					// a 2 by 2 marker.
 					obj.transform.localScale=new Vector3(tileSize, 1, tileSize);
@@ -59,7 +59,7 @@ namespace TDTK {
 					selectIndicatorList.Add(obj);
 				}
 				//instantiate the indicator which will aligned to where cursor is pointing at
-				indicatorCursor=(GameObject)Instantiate(indicatorCursor);
+				indicatorCursor=Instantiate(indicatorCursor);
 				// The cursor is 0.8 of a tile, so a grid size of 2 gives 1.6.
 				indicatorCursor.transform.localScale=new Vector3(tileSize, 1, tileSize)*0.8f;
 				indicatorCursor.transform.rotation=Quaternion.Euler(0, 45, 0);
@@ -72,13 +72,13 @@ namespace TDTK {
 			if(rangeIndicator!=null){
 				
 				//a reference of the rangeIndicator
-				rangeIndicator=(Transform)Instantiate(rangeIndicator);
+				rangeIndicator=Instantiate(rangeIndicator);
 				rangeIndicator.transform.parent=transform;
 				rangeIndicator.name="RangeIndicator";
 				rangeIndicator.gameObject.SetActive(false);
 				
 				for(int i=0; i<20; i++){
-					Transform obj=(Transform)Instantiate(rangeIndicator);
+					Transform obj=Instantiate(rangeIndicator);
 					obj.parent=transform;
 					obj.gameObject.SetActive(false);
 					obj.name="RangeIndicator";
@@ -104,7 +104,7 @@ namespace TDTK {
 			
 			//wasn't any unused instance left in the list, then instantiate new one
 			float tileSize=BuildManager.GetGridSize();
-			GameObject obj=(GameObject)Instantiate(selectIndicator);
+			GameObject obj=Instantiate(selectIndicator);
 			obj.transform.localScale=new Vector3(tileSize, 1, tileSize);
 			obj.transform.parent=transform;
 			obj.transform.rotation=Quaternion.Euler(0, 45, 0);

@@ -26,7 +26,7 @@ namespace TDTK {
 		
 		private GameObject AddCopy(GameObject prefab){
 			if(!poolList.ContainsKey(prefab)) poolList.Add(prefab, new List<GameObject>());
-			GameObject obj=(GameObject)Instantiate(prefab);
+			GameObject obj=Instantiate(prefab);
 			poolList[prefab].Add(obj);
 			spawnCount.Add(obj, 0);
 			return obj;

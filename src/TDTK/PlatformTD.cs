@@ -17,7 +17,7 @@ public class PlatformTD : MonoBehaviour {
 		thisObj.layer=LayerManager.LayerPlatform();
 		
 		//create a mesh, it will be inset slightly to the elevated as a visual indicator for player where to build
-		Transform trans=(Transform)Instantiate(thisT, thisT.position, thisT.rotation);
+		Transform trans=Instantiate(thisT, thisT.position, thisT.rotation);
 		// Only the original keeps a collider, so cursor rays hit the platform itself and not its
 		// copy.
 		Destroy(trans.GetComponent<Collider>());

@@ -528,7 +528,7 @@ namespace TDTK {
         public UnitTower UpgradeToNextTower(int ID = 0) {
             if (nextLevelTower == null) return null;
 
-            var tObj = (GameObject)Instantiate(nextLevelTower.gameObject, thisT.position, thisT.rotation);
+            var tObj = Instantiate(nextLevelTower.gameObject, thisT.position, thisT.rotation);
             var tower = tObj.GetComponent<UnitTower>();
             tower.InitTower(instanceID);
 
@@ -901,7 +901,7 @@ namespace TDTK {
             AudioManager.PlaySound(AbilitySound);
             clonedTime = Time.time;
 
-            var obj = (GameObject)Instantiate(thisObj, pos, Quaternion.Euler(0, 45, 0));
+            var obj = Instantiate(thisObj, pos, Quaternion.Euler(0, 45, 0));
             var clone = obj.GetComponent<UnitTower>();
             clone.SetClone(this, lvl);
 
