@@ -196,8 +196,8 @@ public class EleSpawnInfo : MonoBehaviour
         //Boss Wave
         if (EleMode.InClassicMode() && _wave.waveID > Setting.NUMBER_OF_ROUND_ENDLESS)
         {
-            Debug.Log("boss wave " + (_wave.waveID - 55));
-            subwave.overrideHP *= (float)System.Math.Pow(1.2, (_wave.waveID - 55));
+            Debug.Log("boss wave " + (_wave.waveID - Setting.NUMBER_OF_ROUND_ENDLESS));
+            subwave.overrideHP *= (float)System.Math.Pow(1.2, (_wave.waveID - Setting.NUMBER_OF_ROUND_ENDLESS));
             subwave.overrideLifeCost = 3;
             subwave.overrideValue = new List<int> { 0, 0 };
             subwave.specialAB = (_EleCreepSpecial)Random.Range(1, 8);
@@ -271,7 +271,7 @@ public class EleSpawnInfo : MonoBehaviour
 
         if (waveIndex > Setting.NUMBER_OF_ROUND_ENDLESS)
         {
-            HP *= (float)System.Math.Pow(1.2, waveIndex - 55);
+            HP *= (float)System.Math.Pow(1.2, waveIndex - Setting.NUMBER_OF_ROUND_ENDLESS);
         }
 
         return HP;

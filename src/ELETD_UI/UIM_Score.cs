@@ -109,12 +109,12 @@ public class UIM_Score : MonoBehaviour {
 			if(isClassic){
 				lbTitle.text="Personal High Score - Classic Mode";
 				lbWaveDur.text="Wave";
-				ShowList(EleLeaderBoard.GetLocalList(0));
+				ShowList(EleLeaderBoard.GetLocalList((int)_GameMode.Classic));
 			}
 			else{
 				lbTitle.text="Personal High Score - Express Mode";
 				lbWaveDur.text="Time";
-				ShowList(EleLeaderBoard.GetLocalList(1));
+				ShowList(EleLeaderBoard.GetLocalList((int)_GameMode.Express));
 			}
 		}
 		else if(!isLocal){

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using EleTD;
+using Assets.GameModes;
 
 namespace ELETD_UI{
 
@@ -51,7 +52,7 @@ public class UIScoreDisplay : MonoBehaviour{
 	public void _Show(WaveScore ws){
 		string text="Wave "+ws.waveIndex+" cleared! Bonus: +"+ws.totalBonus;
 		text+="\n"+ws.baseScore+" x"+ws.difficultyMul.ToString("f1")+" difficulty";
-		if(ws.waveIndex<=55) text+=" x"+ws.cleanMul.ToString("f1")+(ws.missed==0 ? " clean" : " ("+ws.missed+" missed)")+" x"+ws.speedMul.ToString("f2")+" speed";
+		if(ws.waveIndex<=Setting.NUMBER_OF_ROUND_ENDLESS) text+=" x"+ws.cleanMul.ToString("f1")+(ws.missed==0 ? " clean" : " ("+ws.missed+" missed)")+" x"+ws.speedMul.ToString("f2")+" speed";
 		
 		Debug.Log(text.Replace("\n", " - "));
 		lbScore.text=text;

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 
 using TDTK;
 using EleTD;
+using Assets.GameModes;
 
 namespace ELETD_UI{
 	
@@ -48,7 +49,7 @@ namespace ELETD_UI{
 			
 			yield return new WaitForSeconds(0.5f);
 			
-			int count = (EleMode.InClassicMode()) ? 55 : 30;
+			int count = (EleMode.InClassicMode()) ? Setting.NUMBER_OF_ROUND_ENDLESS : Setting.NUMBER_OF_ROUND;
 			for(int i=0; i<count; i++){
 				if(i==0){
 					itemList[0].Init();

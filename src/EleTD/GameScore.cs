@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Linq;
 using TDTK;
+using Assets.GameModes;
 
 namespace EleTD{
 public class WaveScore {
@@ -19,7 +20,7 @@ public class WaveScore {
 		difficultyMul=EleScoreManager.GetDifficultyMultiplier();
 
 		//regular
-		if(idx <= 55)
+		if(idx <= Setting.NUMBER_OF_ROUND_ENDLESS)
 		{
 			missed=miss;
 			cleanMul=(missed==0)?1.3f:1.0f;

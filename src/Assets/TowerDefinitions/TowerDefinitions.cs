@@ -169,7 +169,7 @@ namespace Assets.TowerDefinitions
             int index = (int)type;
             if (type == _TowerType.Arrow || type == _TowerType.Cannon) return new List<int>();
             if (type == _TowerType.Periodic) return new List<int> { 1, 2, 3, 4, 5, 6 };
-            if (index <= 6) return new List<int> { index };
+            if (index <= (int)_TowerType.Darkness) return new List<int> { index };
 
             List<List<int>> combinations = new List<List<int>>();
             for (int a = 1; a <= 6; a++)
