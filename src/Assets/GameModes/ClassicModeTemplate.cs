@@ -6,7 +6,7 @@ namespace Assets.GameModes
 {
     /// <summary>
     /// Classic: 55 rounds, then boss waves. The HP and bounty multipliers are those UIM_Play2's labels
-    /// state; every other number here is chosen for this build, not given by the code, and is named.
+    /// state; every other number here is chosen for this build and is named.
     /// ExpressModeTemplate changes the numbers and keeps the steps.
     /// </summary>
     public class ClassicModeTemplate : IModeTemplate

@@ -1,8 +1,8 @@
 /*
  * The 44 towers, one per _TowerType: elements, levels, stats and damage hooks. Element ids 1..6 are
  * Water..Darkness. Levels follow TowerUtility's cost table: single elements 4, duals 3, triples 2,
- * Arrow, Cannon and Periodic 1. Every number below is chosen for this build (the code gives none of
- * them) and named; a tower's damage comes from the gold put into it.
+ * Arrow, Cannon and Periodic 1. Every number below is chosen for this build and named; a tower's
+ * damage comes from the gold put into it.
  */
 using System;
 using System.Collections.Generic;
