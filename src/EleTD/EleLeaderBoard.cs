@@ -132,7 +132,7 @@ public class EleLeaderBoard : MonoBehaviour {
 		
 		Entry entry=new Entry();
 		entry.name=(playerName!=string.Empty)?playerName: "(None)";
-		entry.mode=(EleMode.InClassicMode())?(int)_GameMode.Classic:(int)_GameMode.Express;
+		entry.mode=(int)EleMode.GetMode();
 		entry.order=(EleMode.InChaosMode())?1:0;
 		entry.rush=(EleMode.InRushMode())?1:0;
 		entry.random=(EleMode.InRandomMode())?1:0;
